@@ -1,0 +1,274 @@
+using System;
+using System.Data;
+using System.Text;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using RecordDataService;
+using RecordDataService.Logic;
+using RecordDataService.Entity;
+using DataAccessHelper;
+public partial class _edu_set_J1_School :System.Web.UI.Page
+{
+  
+    RecordDataService.School_Service service = new RecordDataService.School_Service();
+    private int pagesize = 30;
+    protected void Page_Load(object sender, EventArgs e)
+     {
+         SystemLogin.AdminNotLoginBack(Request);
+         if (!IsPostBack)
+         {
+             Pageing(1);
+             bindSchoolClass();
+         }
+     }
+
+    #region 绑定
+    private void bindSchoolClass()
+    {
+
+        SchoolClassify_Service slservice = new SchoolClassify_Service();
+        DataTable dt=slservice.Fill();
+        StaticOper.FillDwList(dt, ddlSchoolClass, true);
+    }
+
+
+    #endregion
+
+
+    #region 操作交互等
+    protected void btnSaveEdit_Click(object sender, EventArgs e)
+    {
+        string name = this.txtName.Text.Trim();
+        string clid = this.ddlSchoolClass.SelectedValue;
+        if (clid == string.Empty)
+        {
+            StaticOper.ExeScript(this, "message('请选择学校类别！')");
+            return;  
+
+        }
+
+        string sort = this.txtSort.Text.Trim();
+        int sortNum = 1;
+        int.TryParse(sort, out sortNum);
+   
+
+
+
+
+        if (this.hfEditID.Value == string.Empty)
+        {
+
+  
+
+         
+            if (service.IsExist(name))
+            {
+                StaticOper.ExeScript(this, "message('错误 该学校已存在',1);");
+                return;
+            }
+            bool flag = service.Insert(clid, name, sortNum, true);
+            if (flag)
+            {
+                StaticOper.ExeScript(this, "message('已保存');");
+            }
+            else
+            {
+                StaticOper.ExeScript(this, "message('错误 保存失败',1);");
+            }
+
+        }
+        else
+        {
+            if (service.IsExist(name, hfEditID.Value))
+            {
+                StaticOper.ExeScript(this, "message('错误 该学校已存在',1);");
+                return;
+            }
+            bool flag = service.Update(clid,name, sortNum, hfEditID.Value);
+            if (flag)
+            {
+                StaticOper.ExeScript(this, "message('已提交编辑')");
+            }
+            else
+            {
+                StaticOper.ExeScript(this, "message('保存编辑失败！')");
+            }
+            this.hfEditID.Value = string.Empty;
+
+        }
+        Pageing(PagerButtom.CurrentPageIndex);
+        this.txtName.Text = string.Empty;
+        this.txtSort.Text = string.Empty;
+    }
+
+    private void Pageing(int pageindex)
+    {
+
+        int recordcount = 0;
+
+        if (this.ViewState["q"] == null)
+        {
+            this.ViewData.DataSource = service.Paging(pagesize, pageindex, out recordcount);
+            this.ViewData.DataBind();
+
+        }
+        else
+        {
+
+            this.ViewData.DataSource = service.QueryPaging(ViewState["name"], pagesize, pageindex, out recordcount);
+            this.ViewData.DataBind();
+        }
+        PagerButtom.CurrentPageIndex = pageindex;
+        PagerButtom.PageSize = pagesize;
+        PagerButtom.RecordCount = recordcount;
+    }
+
+    protected void Pager_PageChanged(object sender, EventArgs e)
+    {
+        Pageing(PagerButtom.CurrentPageIndex);
+    }
+    protected void lbDelete_Click(object sender, EventArgs e)
+    {
+        StringBuilder sb = new StringBuilder();
+        HtmlInputCheckBox cb;
+
+        foreach (GridViewRow grv in ViewData.Rows)
+        {
+            cb = (HtmlInputCheckBox)grv.FindControl("cbselect");
+            if (cb.Checked)
+            {
+                sb.Append('\'');
+                sb.Append(cb.Value.Replace("'", "''"));
+                sb.Append('\'');
+                sb.Append(',');
+
+
+            }
+        }
+
+        string strIDs = (sb.ToString() == "" ? "" : sb.ToString().Remove(sb.Length - 1));
+
+
+        if (sb.Length > 0)
+        {
+
+
+            bool eflag = service.ExistJoin(strIDs);
+            if (eflag)
+            {
+                StaticOper.ExeScript(Page, "message('删除学校中 存在与之关联(用户、业绩、教师)的信息 删除失败！',1)");
+                return;
+            }
+
+
+
+            int count = service.DeleteIn(strIDs);
+            Pageing(PagerButtom.CurrentPageIndex);
+            StaticOper.ExeScript(Page, "message('共删除" + count.ToString() + "条信息',0)");
+
+
+        }
+        else
+        {
+            StaticOper.ExeScript(Page, "message('请选择删除项！',1)");
+        }
+
+    }
+
+    protected void lbUpdate_Click(object sender, EventArgs e)
+    {
+
+
+
+
+        string keyvalue = null;
+        HtmlInputCheckBox cb;
+        foreach (GridViewRow grv in ViewData.Rows)
+        {
+            cb = (HtmlInputCheckBox)grv.FindControl("cbselect");
+            if (keyvalue == null && cb.Checked)
+            {
+                keyvalue = cb.Value;
+            }
+            else
+            {
+                cb.Checked = false;
+            }
+
+        }
+
+        if (keyvalue == null)
+        {
+            StaticOper.ExeScript(Page, "message('请选择修改项！',1)");
+            return;
+        }
+        else
+        {
+            DataRow dr = service.SelectEditItem(keyvalue);
+
+            this.ddlSchoolClass.Text = dr["sl_scid"].ToString();
+            this.txtName.Text = dr["sl_name"].ToString();
+            this.txtSort.Text = dr["sl_sort"].ToString();
+            this.hfEditID.Value = keyvalue;
+
+
+
+
+            StaticOper.ExeScript(this.Page, "ShowEdit()");
+        }
+
+
+
+
+
+
+
+
+    }
+    #endregion
+    #region 查询
+    protected void btnQuery_Click(object sender, EventArgs e)
+    {
+
+        string name = txtQueryName.Text.Trim();
+
+        this.ViewState["name"] = name;
+        this.ViewState["q"] = true;
+        Pageing(1);
+
+
+    }
+    protected void btnShowAll_Click(object sender, EventArgs e)
+    {
+        this.ViewState["q"] = null;
+        Pageing(1);
+    }
+    #endregion
+
+
+
+    protected void SetState_Click(object sender, EventArgs e)
+    {
+        string keyid = (sender as LinkButton).CommandArgument;
+        bool flag = service.ToggleShow(keyid);
+        if (flag)
+        {
+            StaticOper.ExeScript(this, "message('已提交设置！')");
+            Pageing(PagerButtom.CurrentPageIndex);
+        }
+        else
+        {
+            StaticOper.ExeScript(this, "message('错误 设置失败！',1)");
+        }
+
+    }
+    protected void btnRefresh_Click(object sender, EventArgs e)
+    {
+        Pageing(PagerButtom.CurrentPageIndex);
+
+    }
+}
