@@ -8,7 +8,7 @@ namespace RecordDataService
     /// <summary>
     /// 将逗号分隔的ID列表转换为参数化的IN列表
     /// </summary>
-    internal static class SqlInList
+    internal static partial class SqlInList
     {
         public static string Build(string list, SqlDbType type, out SqlParameter[] parameters)
         {

@@ -8,7 +8,7 @@ namespace RecordDataService
     /// <summary>
     ///  将逗号分隔的键列表转换为参数化的 IN 列表
     /// </summary>
-    internal static class SqlInList
+    internal static partial class SqlInList
     {
         /// <summary>
         /// Splits a comma-separated key list into one SQL parameter per key, so no key text is
