@@ -8,8 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using RecordDataService;
-using RecordDataService.Logic;
-using RecordDataService.Entity;
 using DataAccessHelper;
 public partial class _edu_set_J1_ShoolYear : System.Web.UI.Page
 {

@@ -9,7 +9,6 @@ using System.Web.UI.HtmlControls;
 using RecordDataService;
 using System.Text;
 using Jayrock.Json;
-using Jayrock.Json.Conversion;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Threading;

@@ -36,7 +36,7 @@ public partial class edu_teacher_J1_EditPerformance : System.Web.UI.Page
             string user = SystemLogin.getKeyValue("@admin");
 
             TeacherPerformance_Service serivce = new TeacherPerformance_Service();
-            bool rs = serivce.Update(ID, teacher, schoolyear, term, school, schoolClassify, grade, @class, snumber, subject, avg, pass, er, examtype, DateTime.Now.ToLocalTime().ToString(), user);
+            bool rs = serivce.Update(teacher, schoolyear, term, school, schoolClassify, grade, @class, snumber, subject, avg, pass, er, examtype, ID);
             string resultstatus = rs == true ? "1" : "0";
             JsonObject data = new JsonObject();
             data.Accumulate("state", resultstatus);

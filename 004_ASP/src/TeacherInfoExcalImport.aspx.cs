@@ -68,7 +68,7 @@ public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
             {"fmr_name",dr["fmr_name"]},
             {"tb_workTime",dr["tb_workTime"]},
             {"te_name",dr["te_name"]},
-            {"state",ts==TeacherStateType.Dimission?"离职":ts==TeacherStateType.Retireed?"退休":ts==TeacherStateType.Service ?"在职":""}
+            {"state",ts==TeacherStateType.LeaveOffice?"离职":ts==TeacherStateType.Retirement?"退休":ts==TeacherStateType.OnTheJob ?"在职":""}
             });
         }
 
@@ -360,15 +360,15 @@ public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
                     int state = 0;
                     if (stateName == state_OnService)
                     {
-                        state = (int)TeacherStateType.Service;
+                        state = (int)TeacherStateType.OnTheJob;
                     }
                     else if (stateName == state_Dimission)
                     {
-                        state = (int)TeacherStateType.Dimission;
+                        state = (int)TeacherStateType.LeaveOffice;
                     }
                     else if (stateName == state_Retireed)
                     {
-                        state = (int)TeacherStateType.Retireed;
+                        state = (int)TeacherStateType.Retirement;
                     }
                     else
                     {

@@ -136,7 +136,7 @@ public partial class _edu_teacher_J1_TeacherInfoRecycleBin : Page
             this.Labtb_workTime.Text = dr["tb_workTime"].ToString();
             this.Labtb_title.Text = dr["te_name"].ToString();
             // A state outside the three known members is shown as "未设置".
-            this.Labtb_state.Text = (TeacherStateType)Enum.Parse(typeof(TeacherStateType), dr["tb_state"].ToString()) == TeacherStateType.Service ? "在职" : (TeacherStateType)Enum.Parse(typeof(TeacherStateType), dr["tb_state"].ToString()) == TeacherStateType.Dimission ? "离职" : ((TeacherStateType)Enum.Parse(typeof(TeacherStateType), dr["tb_state"].ToString()) == TeacherStateType.Retireed ? "退休" : "未设置");
+            this.Labtb_state.Text = (TeacherStateType)Enum.Parse(typeof(TeacherStateType), dr["tb_state"].ToString()) == TeacherStateType.OnTheJob ? "在职" : (TeacherStateType)Enum.Parse(typeof(TeacherStateType), dr["tb_state"].ToString()) == TeacherStateType.LeaveOffice ? "离职" : ((TeacherStateType)Enum.Parse(typeof(TeacherStateType), dr["tb_state"].ToString()) == TeacherStateType.Retirement ? "退休" : "未设置");
             this.Labtb_note.Text = dr["tb_note"].ToString();
             StaticOper.ExeScript(this.Page, "ShowLook()");
         }

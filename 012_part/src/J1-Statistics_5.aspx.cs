@@ -9,8 +9,6 @@ using System.Web.UI.HtmlControls;
 using RecordDataService;
 using System.Data.SqlClient;
 using Microsoft.Reporting.WebForms;
-using ValvoTixDataDAL;
-using ValvoTixDataDAL.DBEntity;
 
 
 

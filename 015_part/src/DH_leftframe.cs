@@ -14,6 +14,7 @@ public partial class DH_leftframe : System.Web.UI.Page
     {
         adminName = SystemLogin.getKeyValue("@admin");
     }
+    //管理员类的控件显示功能
     public string showSystemAdminOperItem()
     {
         // Convert.ToBoolean throws if the stored value is neither "True" nor "False", ignoring

@@ -69,10 +69,10 @@ public partial class _school_J1_TeacherInfoImport : System.Web.UI.Page
             // Each of the three known states is written back as its label. Any other value becomes
             // an empty string.
             obj.Accumulate("state",
-                (teaState == TeacherStateType.离职 ? "离职" :
+                (teaState == TeacherStateType.LeaveOffice ? "离职" :
                     (
-                        teaState == TeacherStateType.退休 ? "退休" :
-                            (teaState == TeacherStateType.在职 ? "在职" : "")
+                        teaState == TeacherStateType.Retirement ? "退休" :
+                            (teaState == TeacherStateType.OnTheJob ? "在职" : "")
                     )
                 ));
             jsonArray.Add(obj);
@@ -346,15 +346,15 @@ public partial class _school_J1_TeacherInfoImport : System.Web.UI.Page
                     //在职 | 退休 | 离职
                     if (state == stateonJob)
                     {
-                        stateInt = (int)TeacherStateType.在职;
+                        stateInt = (int)TeacherStateType.OnTheJob;
                     }
                     else if (state == stateRemoval)
                     {
-                        stateInt = (int)TeacherStateType.离职;
+                        stateInt = (int)TeacherStateType.LeaveOffice;
                     }
                     else if (state == stateretired)
                     {
-                        stateInt = (int)TeacherStateType.退休;
+                        stateInt = (int)TeacherStateType.Retirement;
                     }
                     else
                     {

@@ -8,7 +8,7 @@ using System.Web.UI.HtmlControls;
 using RecordDataService;
 
 
-public partial class DH_index : System.Web.UI.Page
+public partial class DHSchool_index : System.Web.UI.Page
 {
     /// <summary>
     /// Holds only the frameset, so there is no server-side work here.

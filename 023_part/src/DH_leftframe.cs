@@ -8,7 +8,10 @@ using System.Web.UI.HtmlControls;
 using RecordDataService;
 
 
-public partial class DH_leftframe : System.Web.UI.Page
+/// <summary>
+/// IRequiresSessionState makes session state readable when Page_Load runs.
+/// </summary>
+public partial class DHSchool_leftframe : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState
 {
     /// <summary>
     /// Public so the page markup can read it when rendering; it is filled on every load.

@@ -15,6 +15,7 @@ public partial class _Admin_N2_Resource_Management : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         // Must stay first so later page code never runs for visitors sent back.
+        // This page only checks the login.
         RecordDataService.SystemLogin.AdminNotLoginBack(Request);
     }
 }

@@ -238,6 +238,19 @@ namespace RecordDataService
             return SelectItem(editID, EditColumns());
         }
         /// <summary>
+        /// 返回编辑页所需的一条记录
+        /// </summary>
+        public DataTable ReturnRecord(string id)
+        {
+            string sql = string.Format(@"Select tp_id as ID, tp_tbid as TeacherID, tb_name as TeacherName, tp_syid as SchoolYear, sy_name as SchoolYearName,
+                tp_term as Term, tm_name as TermName, tp_slid as SchoolId, sl_name as SchoolName, tp_scid as SchoolClassify, sc_name as SchoolClassifyName,
+                tp_geid as Grade, ge_name as GradeName, tp_class as Class, tp_studNumber as SNumber, tp_stid as Subject, st_name as SubjectName,
+                tp_avg as Avg, tp_pass as Pass, tp_er as Extremum, tp_etid as ExamType, et_name as ExamTypeName From {0} where tp_id=@tp_id", DataFrom());
+            SqlParameter param = new SqlParameter("@tp_id", SqlDbType.VarChar);
+            param.Value = id;
+            return SQLServerHepler.DataTable(Config.getConnectionString(), CommandType.Text, sql, param);
+        }
+        /// <summary>
         /// 查询 并分页
         /// </summary>
         /// <param name="pagesize">每页大小</param>

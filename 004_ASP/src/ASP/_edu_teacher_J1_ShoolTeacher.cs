@@ -563,8 +563,8 @@ public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.Sessi
         // tb_state must parse as a TeacherStateType name or number, or Enum.Parse throws; values
         // that parse but match none of the three states show as not set.
         Labtb_state.Text = (TeacherStateType)Enum.Parse(typeof(TeacherStateType), dr["tb_state"].ToString()) == TeacherStateType.OnTheJob ? "在职" :
-                       ((TeacherStateType)Enum.Parse(typeof(TeacherStateType), dr["tb_state"].ToString()) == TeacherStateType.Left ? "离职" :
-                       ((TeacherStateType)Enum.Parse(typeof(TeacherStateType), dr["tb_state"].ToString()) == TeacherStateType.Retire ? "退休" : "未设置"));
+                       ((TeacherStateType)Enum.Parse(typeof(TeacherStateType), dr["tb_state"].ToString()) == TeacherStateType.LeaveOffice ? "离职" :
+                       ((TeacherStateType)Enum.Parse(typeof(TeacherStateType), dr["tb_state"].ToString()) == TeacherStateType.Retirement ? "退休" : "未设置"));
 
         Labtb_note.Text = dr["tb_note"].ToString();
         StaticOper.ExeScript(this.Page, "ShowLook()");
