@@ -82,7 +82,7 @@ public partial class _edu_admin_SystemAdmin : System.Web.UI.Page
             // An empty new password keeps the existing password and only the note is saved.
             if (password == string.Empty)
             {
-                flag = service.Update(note , note, id);
+                flag = service.Update(note, id);
             }
             else
             {

@@ -13,7 +13,8 @@ namespace RecordDataService
 {
     public class SchoolUser_Service : SQLDataHandler
     {
-        private static readonly byte[] keys = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+        // An all-zero key is a weak TripleDES key that Encrypt refuses; the project's own default key is used.
+        private static readonly byte[] keys = EncryptString.defaultKey;
 
         public static string DecryptPasss(string pass)
         {
