@@ -19,7 +19,7 @@ namespace BackEnd.Tests
             string classify = DictionaryTests.AddClassify(b);
             string name = Unique("学校");
             DictionaryTests.Add(b, "_edu/set/J1_School.aspx", name, ("ddlSchoolClass", classify));
-            return DictionaryTests.Row(b, name).Id;
+            return DictionaryTests.IdOf(b, "_edu/set/J1_School.aspx", name);
         }
 
         internal static string AddSchoolUser(Browser b, string school, string name, string password)

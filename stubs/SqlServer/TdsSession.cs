@@ -388,7 +388,7 @@ namespace SqlServerStandIn
             {
                 case null: return DBNull.Value;
                 case bool b: return b ? 1L : 0L;
-                case DateTime d: return d.ToString(DateFormat, CultureInfo.InvariantCulture);
+                case DateTime d: return d.ToString(d.Millisecond == 0 ? "yyyy-MM-dd HH:mm:ss" : DateFormat, CultureInfo.InvariantCulture);
                 case decimal m: return (double)m;
                 case float f: return (double)f;
                 case Guid g: return g.ToString();

@@ -1,5 +1,6 @@
 // Page script shared by the pages: message(text, kind) shows a message (kind as each page passes
-// it), ShowEdit() shows the page's edit form (the element with id "editForm").
+// it), ShowEdit() shows the page's edit form (the element with id "editForm"), ShowLook() its
+// details panel (id "lookForm").
 function message(text, kind) {
     var box = document.getElementById('pageMessage');
     if (!box) {
@@ -12,5 +13,9 @@ function message(text, kind) {
 }
 function ShowEdit() {
     var form = document.getElementById('editForm');
+    if (form) form.style.display = 'block';
+}
+function ShowLook() {
+    var form = document.getElementById('lookForm');
     if (form) form.style.display = 'block';
 }
