@@ -55,8 +55,9 @@ namespace BackEnd.Tests
             Assert.Contains("var param = {\"teacher\":", b.Html);
             JsonElement answer = PostBatch(b, Batch, RowFields(s, teacher, 0, "71.5"), RowFields(s, teacher, 1, "88"));
             Assert.Equal("0,1", answer.GetProperty("value").GetString());
+            Assert.Equal(1, PostBatch(b, "_edu/teacher/_ListAdd.aspx", RowFields(s, teacher, 0, "93")).GetProperty("state").GetInt32());
             b.Get("_edu/teacher/J1_Performance.aspx?id=" + teacher);
-            Assert.Equal(new[] { "71.5", "88" }, GridRow.Read(b.Html).Select(r => r.Cells[9]).OrderBy(v => v));
+            Assert.Equal(new[] { "71.5", "88", "93" }, GridRow.Read(b.Html).Select(r => r.Cells[9]).OrderBy(v => v));
             Assert.Equal("admin", GridRow.Read(b.Html)[0].Cells[14]);
         }
 
