@@ -73,7 +73,6 @@ namespace SqlServerStandIn
             MemoryStream body = new MemoryStream();
             type = 0;
             status = 0;
-            byte first = 0;
             while (true)
             {
                 byte[] header = ReadExact(8);
@@ -81,11 +80,10 @@ namespace SqlServerStandIn
                 int length = (header[2] << 8) | header[3];
                 byte[] data = ReadExact(length - 8);
                 if (data == null) return null;
-                if (body.Length == 0) { type = header[0]; first = header[1]; }
+                if (body.Length == 0) { type = header[0]; status = header[1]; }
                 body.Write(data, 0, data.Length);
                 if ((header[1] & 0x01) != 0) break;
             }
-            status = first;
             return body.ToArray();
         }
 
@@ -132,12 +130,11 @@ namespace SqlServerStandIn
         {
             // VERSION, ENCRYPTION (not supported), INSTOPT, THREADID, MARS, then the terminator.
             byte[][] options = { new byte[] { 16, 0, 0x07, 0xD0, 0, 0 }, new byte[] { 0x02 }, new byte[] { 0 }, new byte[4], new byte[] { 0 } };
-            byte[] ids = { 0, 1, 2, 3, 4 };
             MemoryStream m = new MemoryStream();
             int offset = options.Length * 5 + 1;
-            foreach (int i in new[] { 0, 1, 2, 3, 4 })
+            for (int i = 0; i < options.Length; i++)
             {
-                m.WriteByte(ids[i]);
+                m.WriteByte((byte)i);
                 m.WriteByte((byte)(offset >> 8)); m.WriteByte((byte)offset);
                 m.WriteByte((byte)(options[i].Length >> 8)); m.WriteByte((byte)options[i].Length);
                 offset += options[i].Length;
