@@ -108,6 +108,8 @@ namespace BackEnd.Tests
             Assert.True(anonymous.SentToSignIn("SysLogin.aspx"));
             anonymous.Get(Admins);
             Assert.True(anonymous.SentToSignIn("SysLogin.aspx"));
+            anonymous.Get(Users);
+            Assert.True(anonymous.SentToSignIn("SysLogin.aspx"));
         }
     }
 }

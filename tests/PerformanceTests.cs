@@ -42,7 +42,7 @@ namespace BackEnd.Tests
         {
             Browser b = Browser.Admin();
             Setup s = Setup.Create(b);
-            string name = Setup.Unique("教师");
+            string name = Setup.Unique("<i>");
             s.AddTeacher(b, name, Setup.IdNumber());
             return (s, s.TeacherId(b, name), b);
         }
@@ -109,6 +109,7 @@ namespace BackEnd.Tests
             b.Get(page);
             Assert.Contains("\"class\":\"3班\"", b.Html);
             Assert.Contains("<option value=\\\"" + teacher + "\\\">", b.Html);
+            Assert.Contains("\\\">&lt;i&gt;", b.Html);
             Dictionary<string, string> fields = RowFields(s, teacher, 0, "91").ToDictionary(p => p.Key.Replace("_0", ""), p => p.Value);
             b.PostFields(page, fields);
             Assert.Equal("1", JsonDocument.Parse(b.Html).RootElement.GetProperty("state").GetString());
@@ -127,6 +128,7 @@ namespace BackEnd.Tests
             string options = JsonDocument.Parse(b.Html).RootElement.GetProperty("value").GetString();
             Assert.Contains("value='" + teacher + "'", options);
             Assert.DoesNotContain(otherTeacher, options);
+            Assert.Contains(">&lt;i&gt;", options);
 
             b.Get(Query);
             b.Click(Query, "btnQuery", ("ddlSchool", s.School), ("hfteacherID", teacher), ("ddlavgExp", ">="), ("txtavg", "71"));

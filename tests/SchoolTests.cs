@@ -80,7 +80,7 @@ namespace BackEnd.Tests
         public void BatchEntryAndSearchStayWithinTheSchool()
         {
             (Browser admin, Browser b, Setup s, Setup other, string user) = TwoSchools();
-            string teacher = Setup.Unique("教师"), outsider = Setup.Unique("外校");
+            string teacher = Setup.Unique("<i>"), outsider = Setup.Unique("外校");
             s.AddTeacher(admin, teacher, Setup.IdNumber());
             other.AddTeacher(admin, outsider, Setup.IdNumber());
             string t = s.TeacherId(admin, teacher), o = other.TeacherId(admin, outsider);
@@ -90,6 +90,7 @@ namespace BackEnd.Tests
             b.Get(entry);
             Assert.Contains(s.SchoolName + " | 教师业绩录入", b.Html);
             Assert.Contains(t, b.Html);
+            Assert.Contains(">&lt;i&gt;", b.Html);
             Assert.DoesNotContain(o, b.Html);
             JsonElement answer = PerformanceTests.PostBatch(b, entry, PerformanceTests.RowFields(s, t, 0, "77"), PerformanceTests.RowFields(other, t, 1, "78"));
             Assert.Equal("0,1", answer.GetProperty("value").GetString());
@@ -119,6 +120,10 @@ namespace BackEnd.Tests
             Assert.Equal(s.SchoolName, answer.GetProperty("value")[0].GetProperty("sl_name").GetString());
             Assert.Equal("退休", answer.GetProperty("value")[0].GetProperty("state").GetString());
             Assert.Contains(GridRow.Read(b.Get("_school/J1_SchoolTeacherList.aspx")), r => r.Cells.Contains(name));
+            row[4] = Setup.IdNumber();
+            row[10] = "";
+            answer = TeacherTests.Upload(b, "_school/J1_TeacherInfoImport.aspx", "excalFile", "t.xls", TeacherTests.Workbook("基本信息导入模板", headers, new[] { row }));
+            Assert.Contains("第1行 入职所学专业(2) 必须填写", answer.GetProperty("value").GetString());
         }
 
         [Fact]

@@ -80,9 +80,13 @@ namespace BackEnd.Tests
             return b;
         }
 
+        /// <summary>The program's cookie key, the "encryptKey" setting of web/Web.config.</summary>
+        public static readonly byte[] Key = Convert.FromBase64String(System.Xml.Linq.XDocument.Load(Path.Combine(Site.Root(), "web", "Web.config"))
+            .Descendants("add").Single(e => (string)e.Attribute("key") == "encryptKey").Attribute("value").Value);
+
         public void SetCookie(string key, string value)
         {
-            Cookies.Add(new Cookie(WebUtility.UrlEncode(key), WebUtility.UrlEncode(RecordDataService.EncryptString.Encrypt(value)), "/", "127.0.0.1"));
+            Cookies.Add(new Cookie(WebUtility.UrlEncode(key), WebUtility.UrlEncode(RecordDataService.EncryptString.Encrypt(value, Key)), "/", "127.0.0.1"));
         }
 
         public string Get(string url)

@@ -84,7 +84,8 @@ namespace BackEnd.Tests
             foreach (string[] row in new[] { headers }.Concat(rows))
             {
                 IRow line = data.CreateRow(r++);
-                for (int c = 0; c < row.Length; c++) line.CreateCell(c).SetCellValue(row[c]);
+                for (int c = 0; c < row.Length; c++)
+                    if (row[c] != null) line.CreateCell(c).SetCellValue(row[c]);
             }
             MemoryStream stream = new MemoryStream();
             book.Write(stream);
@@ -235,6 +236,18 @@ namespace BackEnd.Tests
             Assert.Equal(-1, answer.GetProperty("state").GetInt32());
             Assert.Contains("第2行 民族 必须填写", answer.GetProperty("value").GetString());
             Assert.DoesNotContain(GridRow.Read(b.Get(s.TeacherPage)), r => r.Cells.Contains(kept));
+
+            missing = ImportRow(s, Setup.Unique("导入"), Setup.IdNumber());
+            missing[11] = "";
+            answer = Upload(b, Import, "excalFile", "teachers.xls", Workbook("基本信息导入模板", Headers, new[] { missing }));
+            Assert.Contains("第1行 入职所学专业(2) 必须填写", answer.GetProperty("value").GetString());
+
+            // The table starts in column B and has a blank column between its headers.
+            string shifted = Setup.Unique("导入");
+            string[] Spaced(string[] row) => new string[] { null }.Concat(row.Take(5)).Append(null).Concat(row.Skip(5)).ToArray();
+            answer = Upload(b, Import, "excalFile", "teachers.xls", Workbook("基本信息导入模板", Spaced(Headers), new[] { Spaced(ImportRow(s, shifted, Setup.IdNumber())) }));
+            Assert.Equal(1, answer.GetProperty("state").GetInt32());
+            Assert.Equal("回族", answer.GetProperty("value")[0].GetProperty("tb_nation").GetString());
 
             answer = Upload(b, Import, "excalFile", "teachers.xlsx", good);
             Assert.Equal("请选择正确的导入模板！", answer.GetProperty("value").GetString());

@@ -170,7 +170,7 @@ public class _school_J1_AddTeacherPerformance : System.Web.UI.Page, System.Web.S
 
         foreach (DataRow dr in data.Rows)
         {
-            Builder.Append(string.Format("<option value='{0}'>{1}</option>", dr[0], dr[1]));
+            Builder.Append(string.Format("<option value='{0}'>{1}</option>", HttpUtility.HtmlEncode(dr[0]), HttpUtility.HtmlEncode(dr[1])));
         }
         return Builder.ToString();
     }

@@ -76,6 +76,8 @@ public class _school_J1_SchoolTeacherList : System.Web.UI.Page, System.Web.Sessi
     {
         SystemLogin.TeacherNotLoginBack(this.Request);
         //登陆验证
+        // The school always comes from the signed-in user's cookie, never from the posted hidden field.
+        hfSchool.Value = SystemLogin.getKeyValue("school");
 
         if (!IsPostBack)
         {
@@ -208,12 +210,12 @@ public class _school_J1_SchoolTeacherList : System.Web.UI.Page, System.Web.Sessi
             if (result)
             {
                 RecordDataService.StaticOper.ExeScript(this, "message('已提交编辑')");
+                hfEditID.Value = string.Empty;
             }
             else
             {
                 RecordDataService.StaticOper.ExeScript(this, "message('保存编辑失败！');");
             }
-            hfEditID.Value = string.Empty;
         }
         Pageing(PagerButtom.CurrentPageIndex);
     }

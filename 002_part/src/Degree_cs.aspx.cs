@@ -35,7 +35,7 @@ public partial class _edu_set_J1_Degree : System.Web.UI.Page
         string name = txtName.Text.Trim();
         string sortstr = txtSort.Text.Trim();
         int sort = 1;
-        int.TryParse(sortstr, out sort);
+        if (!int.TryParse(sortstr, out sort)) sort = 1;
         if (hfEditID.Value == string.Empty)//如果是添加
         {
             if (service.IsExist(name))

@@ -28,7 +28,7 @@ public partial class _edu_set_J1_Term :System.Web.UI.Page
         string name = this.txtName.Text.Trim();
         string sort =this.txtSort.Text.Trim();
         int sortNum=1;
-        int.TryParse(sort,out sortNum);
+        if (!int.TryParse(sort, out sortNum)) sortNum = 1;
         if (this.hfEditID.Value == string.Empty)
         {
             if (service.IsExist(name))

@@ -36,8 +36,7 @@ public class _edu_set_J1_Grade : System.Web.UI.Page
         string name = txtName.Text.Trim();
         string sort = txtSort.Text.Trim();
         int sortNum = 1;
-        // A sort text that does not parse becomes 0, because TryParse always writes its out value.
-        int.TryParse(sort, out sortNum);
+        if (!int.TryParse(sort, out sortNum)) sortNum = 1;
 
         //判断是否有编辑编号
 

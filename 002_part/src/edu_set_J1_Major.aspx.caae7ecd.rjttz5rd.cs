@@ -37,8 +37,7 @@ public class _edu_set_J1_Major : System.Web.UI.Page
         string name = txtName.Text.Trim();
         string sort = txtSort.Text.Trim();
         int sortNum = 1;
-        // If the sort text is not numeric, TryParse leaves sortNum at 0, not 1.
-        int.TryParse(sort, out sortNum);
+        if (!int.TryParse(sort, out sortNum)) sortNum = 1;
 
         //判断是否有编辑编号
 

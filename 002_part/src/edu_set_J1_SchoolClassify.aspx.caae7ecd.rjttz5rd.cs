@@ -39,8 +39,7 @@ public class _edu_set_J1_SchoolClassify : System.Web.UI.Page
         string name = txtName.Text.Trim();
         string sort = txtSort.Text.Trim();
         int sortNum = 1;
-        // TryParse overwrites the default 1, so a sort text that is not a number is saved as 0.
-        int.TryParse(sort, out sortNum);
+        if (!int.TryParse(sort, out sortNum)) sortNum = 1;
 
         //判断是否有编辑编号
 

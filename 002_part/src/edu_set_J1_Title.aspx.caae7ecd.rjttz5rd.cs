@@ -37,8 +37,7 @@ public class _edu_set_J1_Title : System.Web.UI.Page
         string name = txtName.Text.Trim();
         string sort = txtSort.Text.Trim();
         int sortNum = 1;
-        // When parsing fails, TryParse sets sortNum to 0 and the default of 1 is lost.
-        int.TryParse(sort, out sortNum);
+        if (!int.TryParse(sort, out sortNum)) sortNum = 1;
 
         //判断是否有编辑编号
 

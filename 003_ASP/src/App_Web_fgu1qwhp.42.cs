@@ -76,7 +76,8 @@ namespace ASP {
                 int x2 = random.Next(100);
                 int y2 = random.Next(40);
                 System.Drawing.Color lineColor = colors[random.Next(colors.Length)];
-                graphics.DrawLine(new System.Drawing.Pen(lineColor), x1, y1, x2, y2);
+                using (System.Drawing.Pen pen = new System.Drawing.Pen(lineColor))
+                    graphics.DrawLine(pen, x1, y1, x2, y2);
             }
 
             for (int index = 0; index < checkCode.Length; index++)
@@ -86,7 +87,9 @@ namespace ASP {
                 System.Drawing.Color textColor = colors[random.Next(colors.Length)];
                 // Characters are placed 20 pixels apart from x = 8, giving 8, 28, 48 and 68 on the
                 // 100-pixel-wide image.
-                graphics.DrawString(checkCode[index].ToString(), font, new System.Drawing.SolidBrush(textColor), index * 20f + 8f, 8f);
+                using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(textColor))
+                    graphics.DrawString(checkCode[index].ToString(), font, brush, index * 20f + 8f, 8f);
+                font.Dispose();
             }
 
             //噪点

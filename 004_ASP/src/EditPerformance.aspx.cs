@@ -69,19 +69,19 @@ public partial class edu_teacher_J1_EditPerformance : System.Web.UI.Page
         {
             DataRow dr = dt.Rows[0];
             param.Accumulate("ID", dr["ID"].ToString());
-            param.Accumulate("teacher", ("<option value=\"" + dr["TeacherID"] + "\">" + dr["TeacherName"] + "</option>"));
-            param.Accumulate("schoolyear", ("<option value=\"" + dr["SchoolYear"] + "\">" + dr["SchoolYearName"] + "</option>"));
-            param.Accumulate("term", ("<option value=\"" + dr["Term"] + "\">" + dr["TermName"] + "</option>"));
-            param.Accumulate("school", ("<option value=\"" + dr["SchoolId"] + "\">" + dr["SchoolName"] + "</option>"));
-            param.Accumulate("schoolclassify", ("<option value=\"" + dr["SchoolClassify"] + "\">" + dr["SchoolClassifyName"] + "</option>"));
-            param.Accumulate("grade", ("<option value=\"" + dr["Grade"] + "\">" + dr["GradeName"] + "</option>"));
+            param.Accumulate("teacher", ("<option value=\"" + HttpUtility.HtmlEncode(dr["TeacherID"]) + "\">" + HttpUtility.HtmlEncode(dr["TeacherName"]) + "</option>"));
+            param.Accumulate("schoolyear", ("<option value=\"" + HttpUtility.HtmlEncode(dr["SchoolYear"]) + "\">" + HttpUtility.HtmlEncode(dr["SchoolYearName"]) + "</option>"));
+            param.Accumulate("term", ("<option value=\"" + HttpUtility.HtmlEncode(dr["Term"]) + "\">" + HttpUtility.HtmlEncode(dr["TermName"]) + "</option>"));
+            param.Accumulate("school", ("<option value=\"" + HttpUtility.HtmlEncode(dr["SchoolId"]) + "\">" + HttpUtility.HtmlEncode(dr["SchoolName"]) + "</option>"));
+            param.Accumulate("schoolclassify", ("<option value=\"" + HttpUtility.HtmlEncode(dr["SchoolClassify"]) + "\">" + HttpUtility.HtmlEncode(dr["SchoolClassifyName"]) + "</option>"));
+            param.Accumulate("grade", ("<option value=\"" + HttpUtility.HtmlEncode(dr["Grade"]) + "\">" + HttpUtility.HtmlEncode(dr["GradeName"]) + "</option>"));
             param.Accumulate("class", dr["Class"].ToString());
             param.Accumulate("snumber", dr["SNumber"].ToString());
-            param.Accumulate("subject", ("<option value=\"" + dr["Subject"] + "\">" + dr["SubjectName"] + "</option>"));
+            param.Accumulate("subject", ("<option value=\"" + HttpUtility.HtmlEncode(dr["Subject"]) + "\">" + HttpUtility.HtmlEncode(dr["SubjectName"]) + "</option>"));
             param.Accumulate("avg", dr["Avg"].ToString());
             param.Accumulate("pass", dr["Pass"].ToString());
             param.Accumulate("er", dr["Extremum"].ToString());
-            param.Accumulate("examtype", ("<option value=\"" + dr["ExamType"] + "\">" + dr["ExamTypeName"] + "</option>"));
+            param.Accumulate("examtype", ("<option value=\"" + HttpUtility.HtmlEncode(dr["ExamType"]) + "\">" + HttpUtility.HtmlEncode(dr["ExamTypeName"]) + "</option>"));
         }
     }
     #region BindData
@@ -140,7 +140,7 @@ public partial class edu_teacher_J1_EditPerformance : System.Web.UI.Page
         sb.Append(string.Format("<option value='' selected='selected'>选择</option>"));
         foreach (DataRow dr in data.Rows)
         {
-            sb.Append(string.Format("<option value='{0}'>{1}</option>", dr[0], dr[1]));
+            sb.Append(string.Format("<option value='{0}'>{1}</option>", HttpUtility.HtmlEncode(dr[0]), HttpUtility.HtmlEncode(dr[1])));
         }
         return sb.ToString();
     }

@@ -147,7 +147,7 @@ public partial class edu_teacher__ListAdd : System.Web.UI.Page
         sb.Append(string.Format("<option value='' selected='selected'>选择</option>"));
         foreach (DataRow dr in data.Rows)
         {
-            sb.Append(string.Format("<option value='{0}'>{1}</option>", dr[0], dr[1]));
+            sb.Append(string.Format("<option value='{0}'>{1}</option>", HttpUtility.HtmlEncode(dr[0]), HttpUtility.HtmlEncode(dr[1])));
         }
         return sb.ToString();
     }

@@ -26,7 +26,7 @@ public partial class edu_teacher_J1_QueryPerformance : System.Web.UI.Page
             sb.Append(string.Format("<option value='' selected='selected'>选择</option>"));
             foreach (DataRow dr in dt.Rows)
             {
-                sb.Append(string.Format("<option value='{0}'>{1}</option>", dr[0], dr[1]));
+                sb.Append(string.Format("<option value='{0}'>{1}</option>", HttpUtility.HtmlEncode(dr[0]), HttpUtility.HtmlEncode(dr[1])));
             }
             JsonObject data = new JsonObject();
             data.Accumulate("state", 1);

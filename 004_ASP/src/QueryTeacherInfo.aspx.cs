@@ -208,6 +208,7 @@ public partial class _edu_teacher_J1_QueryTeacherInfo : Page
 
 
         }
+        PagerButtom.CurrentPageIndex = pageindex;
         PagerButtom.RecordCount = count;
 
     }

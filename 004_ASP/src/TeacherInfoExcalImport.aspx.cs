@@ -107,9 +107,8 @@ public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
     {
         // 检查文件扩展名
         string fileExtension = System.IO.Path.GetExtension(file.FileName);
-        // Only the exact ".xls" extension is accepted, matched case-sensitively, so ".XLS" or
-        // ".xlsx" is rejected.
-        if (fileExtension != ".xls")
+        // Only the ".xls" extension is accepted, in any letter case, so ".xlsx" is rejected.
+        if (!string.Equals(fileExtension, ".xls", StringComparison.OrdinalIgnoreCase))
         {
             OutError("请选择正确的导入模板！");
         }
@@ -301,12 +300,11 @@ public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
                         OutError(string.Format(" 错误 第{0}行  入职所学专业‘{1}’专业选项中不存在  ！ ", RowNumberIndex, entryMajor));
                     }
 
-                    // The second entry major is required as well, and its error message uses the
-                    // same wording as the first.
+                    // The second entry major is required as well, as the teacher forms require it.
                     string entryMajor2 = dr["入职所学专业(2)"].ToString().Trim();
                     if (entryMajor2 == string.Empty)
                     {
-                        OutError(string.Format(" 错误 第{0}行 入职所学专业 必须填写！ ", RowNumberIndex));
+                        OutError(string.Format(" 错误 第{0}行 入职所学专业(2) 必须填写！ ", RowNumberIndex));
                     }
                     object entryMajorID2 = major_Service.getMajorID(entryMajor2, sqlTran);
                     if (entryMajorID2 == null)

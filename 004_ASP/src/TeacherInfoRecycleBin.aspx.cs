@@ -119,7 +119,7 @@ public partial class _edu_teacher_J1_TeacherInfoRecycleBin : Page
                 return;
             }
             this.Labtb_school.Text = dr["sl_name"].ToString();
-            this.Labtb_name.Text = dr["tb_name"].ToString();
+            this.Labtb_name.Text = HttpUtility.HtmlEncode(dr["tb_name"].ToString());
             this.Labtb_sex.Text = Convert.ToBoolean(dr["tb_sex"]) ? "男" : "女";
             // Keeps only the date part of the value's text form, for example "1980-1-1 0:00:00"
             // becomes "1980-1-1".

@@ -49,9 +49,7 @@ public class _edu_set_J1_Subject : System.Web.UI.Page
         string stName = txtName.Text.Trim();
         string sort = txtSort.Text.Trim();
         int I_sort = 1;
-        // If the sort text is empty or not a number, TryParse sets I_sort to 0, not the 1 it
-        // started with.
-        int.TryParse(sort, out I_sort);
+        if (!int.TryParse(sort, out I_sort)) I_sort = 1;
         // An empty hidden ID means a new subject. Otherwise it holds the ID of the row loaded by
         // lbUpdate_Click.
         if (hfEditID.Value==string.Empty)

@@ -48,9 +48,7 @@ public partial class _edu_set_J1_School : System.Web.UI.Page
         }
         string sort = txtSort.Text.Trim();  //排序值
         int sortint = 1;
-        // TryParse sets sortint to 0 when parsing fails, including for an empty box, so an invalid
-        // sort value is saved as 0 rather than 1.
-        int.TryParse(sort, out sortint);
+        if (!int.TryParse(sort, out sortint)) sortint = 1;
         if (hfEditID.Value == string.Empty) //新增
         {
 

@@ -34,17 +34,16 @@ public partial class _edu_teacher_J1_Performance : System.Web.UI.Page
                 }
 
                 // School and class ids are kept in ViewState for inserts and filtered queries;
-                // without an id in the request they are never set, and later handlers that read
-                // them would fail.
+                // without an id in the request they are never set, and the save is refused.
                 ViewState["schoolid"] = dr["sl_id"].ToString();                     //教师所属学校
                 ViewState["schoolClassID"] = dr["sc_id"].ToString();                //教师所属学校年级
 
                 labSchool.Text = dr["sl_name"].ToString();
                 labClass.Text = dr["sc_name"].ToString();
                 labQuerySchool.Text = dr["sl_name"].ToString();
-                labQueryTeacher.Text = dr["tb_name"].ToString();
+                labQueryTeacher.Text = System.Web.HttpUtility.HtmlEncode(dr["tb_name"].ToString());
 
-                labTitle.Text = dr["sl_name"].ToString() + " | " + dr["tb_name"].ToString() + " | " + "教师业绩列表";
+                labTitle.Text = dr["sl_name"].ToString() + " | " + System.Web.HttpUtility.HtmlEncode(dr["tb_name"].ToString()) + " | " + "教师业绩列表";
             }
 
             // Runs on first load even without an id, in which case paging uses a null teacher id.
@@ -66,6 +65,12 @@ public partial class _edu_teacher_J1_Performance : System.Web.UI.Page
         string er = txttp_er.Text.Trim();
         string etid = txttp_etid.Text.Trim();
 
+        // Without a teacher id in the request there is no teacher to save the record for.
+        if (ViewState["teacherID"] == null)
+        {
+            StaticOper.ExeScript(this, "message('无效参数',1);");
+            return;
+        }
         string schoolid = ViewState["schoolid"].ToString();                 //教师所属学校
         string schoolClassID = ViewState["schoolClassID"].ToString();       //教师所属学校班级
         string teacherID = ViewState["teacherID"].ToString();               //教师的ID
@@ -98,14 +103,14 @@ public partial class _edu_teacher_J1_Performance : System.Web.UI.Page
             if (b)
             {
                 StaticOper.ExeScript(this, "message('已提交编辑')");
+                // Cleared after a successful update, so the next submit inserts a new record
+                // instead of overwriting this one; kept after a failure for a retry.
+                hfEditID.Value = string.Empty;
             }
             else
             {
                 StaticOper.ExeScript(this, "message('保存编辑失败！')");
             }
-            // Cleared after an update whether it succeeded or not, so the next submit inserts a
-            // new record instead of overwriting this one.
-            hfEditID.Value = string.Empty;
         }
         Pageing(1);
     }

@@ -111,9 +111,9 @@ public partial class _school_J1_TeacherInfoImport : System.Web.UI.Page
     protected void btnExcalWriter(HttpPostedFile file)
     {
         string extension = Path.GetExtension(file.FileName);
-        // The comparison is case-sensitive, so a file named ".XLS" is rejected. Only the older
+        // The comparison ignores letter case, so ".XLS" is accepted. Only the older
         // binary format is accepted.
-        if (extension != ".xls")
+        if (!string.Equals(extension, ".xls", StringComparison.OrdinalIgnoreCase))
         {
             OutError("请选择正确的导入模板！");
         }
@@ -288,11 +288,11 @@ public partial class _school_J1_TeacherInfoImport : System.Web.UI.Page
 
                     //入职所学专业(2)
                     string entry_MrName2 = r["入职所学专业(2)"].ToString().Trim();
-                    // This column's header has no required marker, yet an empty value is still
-                    // rejected. It is also looked up like the other majors.
+                    // Required as in the teacher forms, although the header has no required marker.
+                    // It is also looked up like the other majors.
                     if (entry_MrName2 == string.Empty)
                     {
-                        OutError(string.Format(" 错误 第{0}行 入职所学专业 必须填写！ ", rowIndex));
+                        OutError(string.Format(" 错误 第{0}行 入职所学专业(2) 必须填写！ ", rowIndex));
                     }
                     object entryMr_id2 = major_service.getMajorID(entry_MrName2, tran);
                     if (entryMr_id2 == null)

@@ -43,9 +43,7 @@ public class _edu_set_J1_ExamType : System.Web.UI.Page
         string name = txtName.Text.Trim();
         string sort = txtSort.Text.Trim();
         int intsort = 1;
-        // A sort value that does not parse leaves intsort at 0, because TryParse writes 0 on
-        // failure.
-        int.TryParse(sort, out intsort);
+        if (!int.TryParse(sort, out intsort)) intsort = 1;
         // An empty hidden ID means a new category; otherwise it holds the key of the row loaded by
         // lbUpdate_Click.
         if (hfEditID.Value == string.Empty)

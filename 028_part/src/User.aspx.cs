@@ -20,6 +20,7 @@ public partial class _Admin_J1_User : System.Web.UI.Page
 
     protected void Page_Load(object sender, EventArgs e)
     {
+        SystemLogin.AdminNotLoginBack(Request);
         // The service is created on every request, postbacks included, because the click handlers
         // and Pageing all use it.
         service = new SchoolUser_Service();

@@ -7,7 +7,8 @@ namespace RecordDataService
 {
    public class EncryptString
     {
-        public  static readonly byte[] defaultKey ={ 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24 };
+        // The key is the "encryptKey" app setting, 24 bytes in base64, and not held in the code.
+        public  static readonly byte[] defaultKey = Convert.FromBase64String(System.Configuration.ConfigurationManager.AppSettings["encryptKey"]);
         /// <summary>
         /// 加密字符串
         /// </summary>

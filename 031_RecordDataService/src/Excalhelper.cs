@@ -80,20 +80,20 @@ namespace RecordDataService
             int i = headerRow.FirstCellNum;
             for (; i < cellCount; i++)
             {
-                DataColumn column = new DataColumn(headerRow.GetCell(i).StringCellValue);
+                DataColumn column = new DataColumn(headerRow.GetCell(i) == null ? string.Empty : headerRow.GetCell(i).StringCellValue);
                 table.Columns.Add(column);
             }
             int rowCount = sheet.LastRowNum;
-            i = (sheet.FirstRowNum + 1);
+            i = (HeaderRowIndex + 1);
             for (; i <= sheet.LastRowNum; i++)
             {
                 HSSFRow row = (HSSFRow)sheet.GetRow(i);
                 if (row == null)
                     continue;
                 DataRow dataRow = table.NewRow();
-                for (int j = row.FirstCellNum; j < cellCount; j++)
+                for (int j = headerRow.FirstCellNum; j < cellCount; j++)
                     if (row.GetCell(j) != null)
-                        dataRow[j] = ((HSSFCell)row.GetCell(j)).ToString();
+                        dataRow[j - headerRow.FirstCellNum] = ((HSSFCell)row.GetCell(j)).ToString();
 
                 table.Rows.Add(dataRow);
             }

@@ -120,9 +120,9 @@ namespace RecordDataService
                 catch (Exception)
                 {
                     // On any failure both steps are undone and the exception is not passed on; the
-                    // method then returns the result it held, which is 0 if the insert itself
-                    // failed.
+                    // method then returns 0, as nothing was restored.
                     tran.Rollback();
+                    result = 0;
                 }
                 return result;
             }

@@ -126,9 +126,9 @@ namespace RecordDataService
                 catch (Exception)
                 {
                     // Any failure rolls back both steps and is swallowed; the method then returns
-                    // whatever count was set before the error, which is 0 if the insert itself
-                    // failed.
+                    // 0, as nothing was restored.
                     tran.Rollback();
+                    effectRows = 0;
                 }
                 return effectRows;
             }

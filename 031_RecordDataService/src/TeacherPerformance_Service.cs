@@ -551,10 +551,9 @@ namespace RecordDataService
                 }
                 catch (Exception)
                 {
-                    // Any failure is swallowed after rollback; result may already hold the insert
-                    // count even though nothing was kept, so callers cannot rely on a non-zero
-                    // result meaning success.
+                    // Any failure is swallowed after rollback, and 0 is returned, as nothing was moved.
                     tran.Rollback();
+                    result = 0;
                 }
                 return result;
             }

@@ -608,7 +608,8 @@ namespace RecordDataService
                 }
                 catch (System.Exception)
                 {
-                    tran.Rollback();                    
+                    tran.Rollback();
+                    result = 0;
                 }
 
                 return result;

@@ -347,14 +347,14 @@ public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.Sessi
             if (isSuccess)
             {
                 StaticOper.ExeScript(this, "message('已提交编辑')");
+                // Clearing the edit id after a successful update sends the next submit down the
+                // insert path; after a failure it is kept, so a retry updates the same record.
+                hfEditID.Value = string.Empty;
             }
             else
             {
                 StaticOper.ExeScript(this, "message('保存编辑失败！')");
             }
-            // Clearing the edit id after an update, whether it succeeded or failed, sends the next
-            // submit down the insert path.
-            hfEditID.Value = string.Empty;
         }
         // Re-binds the current page so the saved or edited row shows without changing page.
         Pageing(PagerButtom.CurrentPageIndex);
@@ -544,7 +544,7 @@ public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.Sessi
         // The view reads joined name columns such as sl_name and de_name, whereas the edit form
         // reads raw id columns.
         Labtb_school.Text = dr["sl_name"].ToString();
-        Labtb_name.Text = dr["tb_name"].ToString();
+        Labtb_name.Text = HttpUtility.HtmlEncode(dr["tb_name"].ToString());
         // True displays as male and false as female, matching how btnSubmit_Click stores "1".
         Labtb_sex.Text = Convert.ToBoolean(dr["tb_sex"]) == true ? "男" : "女";
         Labtb_birth.Text = dr["tb_birth"].ToString().Split(' ')[0];

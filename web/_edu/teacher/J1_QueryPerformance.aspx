@@ -35,7 +35,7 @@
     <asp:GridView ID="ViewData" runat="server" AutoGenerateColumns="false">
         <Columns>
             <asp:TemplateField HeaderText="选择"><ItemTemplate><input type="checkbox" id="cbselect" runat="server" value='<%# Eval("tp_id") %>' /></ItemTemplate></asp:TemplateField>
-            <asp:HyperLinkField DataTextField="tb_name" DataNavigateUrlFields="tp_id" DataNavigateUrlFormatString="J1_EditPerformance.aspx?id={0}" HeaderText="教师" />
+            <asp:TemplateField HeaderText="教师"><ItemTemplate><a href='J1_EditPerformance.aspx?id=<%# Eval("tp_id") %>'><%# HttpUtility.HtmlEncode(Eval("tb_name")) %></a></ItemTemplate></asp:TemplateField>
             <asp:BoundField DataField="sl_name" HeaderText="学校" />
             <asp:BoundField DataField="sy_name" HeaderText="学年" />
             <asp:BoundField DataField="tm_name" HeaderText="学期" />

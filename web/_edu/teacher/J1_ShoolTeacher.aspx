@@ -44,7 +44,7 @@
         <Columns>
             <asp:TemplateField HeaderText="选择"><ItemTemplate><input type="checkbox" id="cbselect" runat="server" value='<%# Eval("tb_id") %>' /></ItemTemplate></asp:TemplateField>
             <asp:BoundField DataField="sl_name" HeaderText="学校" />
-            <asp:HyperLinkField DataTextField="tb_name" DataNavigateUrlFields="tb_id" DataNavigateUrlFormatString="J1_Performance.aspx?id={0}" HeaderText="姓名" />
+            <asp:TemplateField HeaderText="姓名"><ItemTemplate><a href='J1_Performance.aspx?id=<%# Eval("tb_id") %>'><%# HttpUtility.HtmlEncode(Eval("tb_name")) %></a></ItemTemplate></asp:TemplateField>
             <asp:TemplateField HeaderText="性别"><ItemTemplate><%# Convert.ToBoolean(Eval("tb_sex")) ? "男" : "女" %></ItemTemplate></asp:TemplateField>
             <asp:BoundField DataField="tb_birth" HeaderText="出生年月" DataFormatString="{0:yyyy-MM-dd}" />
             <asp:BoundField DataField="tb_nation" HeaderText="民族" />
