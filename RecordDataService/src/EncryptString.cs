@@ -86,7 +86,7 @@ namespace RecordDataService
             // Reads two hex digits per byte; with an odd length the last character is ignored.
             byte[] buf = new byte[input.Length / 2];
             for (int i = 0; i < buf.Length; i++)
-                buf[i] = (byte)Convert.ToByte(input.Substring(i * 2, 2), 16);
+                buf[i] = Convert.ToByte(input.Substring(i * 2, 2), 16);
                msdecrypt = new MemoryStream();
                csdecrypt = new CryptoStream(msdecrypt, desdecrypt, CryptoStreamMode.Write);
                 {

@@ -93,7 +93,7 @@ namespace RecordDataService
                 DataRow dataRow = table.NewRow();
                 for (int j = headerRow.FirstCellNum; j < cellCount; j++)
                     if (row.GetCell(j) != null)
-                        dataRow[j - headerRow.FirstCellNum] = ((HSSFCell)row.GetCell(j)).ToString();
+                        dataRow[j - headerRow.FirstCellNum] = row.GetCell(j).ToString();
 
                 table.Rows.Add(dataRow);
             }

@@ -23,7 +23,7 @@ namespace RecordDataService
             Paramters[2].Value = sy_show;
             int result = SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text, commandText, Paramters);
             // True when at least one row was inserted.
-            return result > 0 ? true : false;
+            return result > 0;
         }
         /// <summary>
         ///  修改学年记录
@@ -41,7 +41,7 @@ namespace RecordDataService
             Paramters[2].Value = sy_id;
             int result = SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text, commandText, Paramters);
             // False when no row has this sy_id.
-            return result > 0 ? true : false;
+            return result > 0;
         }
         /// <summary>
         ///  相关连接字符串

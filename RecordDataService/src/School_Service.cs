@@ -25,7 +25,7 @@ namespace RecordDataService
             Paramters[3].Value = sl_show;
             int result = SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text, commandText, Paramters);
             // True when at least one row was inserted.
-            return result > 0 ? true : false;
+            return result > 0;
         }
         /// <summary>
         ///  修改学校记录
@@ -45,7 +45,7 @@ namespace RecordDataService
             Paramters[3].Value = sl_id;
             int result = SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), CommandType.Text, commandText, Paramters);
             // False when no row has this sl_id.
-            return result > 0 ? true : false;
+            return result > 0;
         }
         protected override string ConnectionString()
         {

@@ -166,7 +166,7 @@ public class _school_J1_AddTeacherPerformance : System.Web.UI.Page, System.Web.S
     private string FillArray(DataTable data)
     {
         StringBuilder Builder = new StringBuilder();
-        Builder.Append(string.Format("<option value='' selected='selected'>选择</option>"));
+        Builder.Append("<option value='' selected='selected'>选择</option>");
 
         foreach (DataRow dr in data.Rows)
         {

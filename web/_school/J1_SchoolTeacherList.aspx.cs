@@ -151,7 +151,7 @@ public class _school_J1_SchoolTeacherList : System.Web.UI.Page, System.Web.Sessi
     protected void btnSubmit_Click(object sender, EventArgs e)
     {
         object tb_name = txttb_name.Text.Trim();
-        object sex = (rblSex.SelectedValue=="1")?true:false;
+        object sex = rblSex.SelectedValue=="1";
         object birth = txttb_birth.Text.Trim();
         DateTime date = DateTime.MinValue;
         if(!DateTime.TryParse(birth.ToString(),out date)){

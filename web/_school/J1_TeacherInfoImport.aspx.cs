@@ -176,7 +176,7 @@ public partial class _school_J1_TeacherInfoImport : System.Web.UI.Page
                     }
                     // The stored flag is true for "男" and false for "女". ShowWriterInfo maps it
                     // back the same way.
-                    bool gender = genderMaleStr == genderMale ? true : false;
+                    bool gender = genderMaleStr == genderMale;
 
                     //判断出生年月
                     string birthDay = r["出生年月（必填）"].ToString().Trim();

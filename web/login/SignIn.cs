@@ -296,7 +296,6 @@ namespace ASP {
         /// Page_Load 的摘要说明
         /// </summary>
         protected void Page_Load(object sender, System.EventArgs e) {
-            bool isPostBack = IsPostBack;
         }
         
         /// <summary>

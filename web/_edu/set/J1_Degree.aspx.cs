@@ -123,8 +123,7 @@ public partial class _edu_set_J1_Degree : System.Web.UI.Page
 
         if (sb.Length > 0)//要删除的条数大于0条
         {
-            bool b1 = service.ExistJoin(strID);
-            if (b1) 
+            if (service.ExistJoin(strID))
             {
                 StaticOper.ExeScript(this.Page, "message('删除学历中 存在与之关联的教师信息 删除失败！',1)");
                 return;

@@ -143,7 +143,7 @@ public partial class edu_teacher_J1_AddPerformance : System.Web.UI.Page
     private string FillArray(DataTable data)
     {
         StringBuilder sb = new StringBuilder();
-        sb.Append(string.Format("<option value='' selected='selected'>选择</option>"));
+        sb.Append("<option value='' selected='selected'>选择</option>");
         foreach (DataRow dr in data.Rows)
         {
             sb.Append(string.Format("<option value='{0}'>{1}</option>", HttpUtility.HtmlEncode(dr[0]), HttpUtility.HtmlEncode(dr[1])));

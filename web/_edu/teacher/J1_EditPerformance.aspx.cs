@@ -37,7 +37,7 @@ public partial class edu_teacher_J1_EditPerformance : System.Web.UI.Page
 
             TeacherPerformance_Service serivce = new TeacherPerformance_Service();
             bool rs = serivce.Update(teacher, schoolyear, term, school, schoolClassify, grade, @class, snumber, subject, avg, pass, er, examtype, ID);
-            string resultstatus = rs == true ? "1" : "0";
+            string resultstatus = rs ? "1" : "0";
             JsonObject data = new JsonObject();
             data.Accumulate("state", resultstatus);
             Response.Write(data);
@@ -137,7 +137,7 @@ public partial class edu_teacher_J1_EditPerformance : System.Web.UI.Page
     private string FillArray(DataTable data)
     {
         StringBuilder sb = new StringBuilder();
-        sb.Append(string.Format("<option value='' selected='selected'>选择</option>"));
+        sb.Append("<option value='' selected='selected'>选择</option>");
         foreach (DataRow dr in data.Rows)
         {
             sb.Append(string.Format("<option value='{0}'>{1}</option>", HttpUtility.HtmlEncode(dr[0]), HttpUtility.HtmlEncode(dr[1])));

@@ -23,7 +23,7 @@ public partial class edu_teacher_J1_QueryPerformance : System.Web.UI.Page
             Teacher_Service serevice = new Teacher_Service();
             DataTable dt = serevice.Fill(Request["cascadeSchool"].ToString());
             StringBuilder sb = new StringBuilder();
-            sb.Append(string.Format("<option value='' selected='selected'>选择</option>"));
+            sb.Append("<option value='' selected='selected'>选择</option>");
             foreach (DataRow dr in dt.Rows)
             {
                 sb.Append(string.Format("<option value='{0}'>{1}</option>", HttpUtility.HtmlEncode(dr[0]), HttpUtility.HtmlEncode(dr[1])));

@@ -33,14 +33,14 @@ public partial class _edu_teacher_J1_QueryTeacherInfo : Page
 
         // Sex is passed as the text "True" or "False", or as an empty string for no filter. A
         // value of "1" means male.
-        object gender = ddlSex.SelectedValue == string.Empty ? (object)string.Empty :
+        object gender = ddlSex.SelectedValue == string.Empty ? string.Empty :
             ddlSex.SelectedValue == "1" ? "True" : "False";
 
         string birth = txtbirth.Text.Trim();
         string idnumber = txtidNumber.Text.Trim();
         string sdegree = ddlStartDegree.Text.Trim();
         string schoolsd = txtStartDegreeSchool.Text.Trim();
-        string edegree = ddlEndDegree.Text.Trim(); ;
+        string edegree = ddlEndDegree.Text.Trim();
         string schoolde = txtEndGSchool.Text.Trim();
         string smajortype1 = ddlStartMajor1.SelectedValue;
         string smajortype2 = ddlStartMajor2.SelectedValue;

@@ -18,7 +18,6 @@ using RecordDataService;
 using Wuqi.Webdiyer;
 
 
-[System.Runtime.CompilerServices.CompilerGlobalScopeAttribute()]
 public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState {
     
     protected System.Web.UI.WebControls.Label labTitle;
@@ -183,7 +182,7 @@ public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.Sessi
     
     protected global::System.Web.HttpApplication ApplicationInstance {
         get {
-            return ((global::System.Web.HttpApplication)(this.Context.ApplicationInstance));
+            return this.Context.ApplicationInstance;
         }
     }
     /// <summary>
@@ -208,8 +207,6 @@ public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.Sessi
         
         // Every request, postbacks included, is first checked for an administrator login.
         RecordDataService.SystemLogin.AdminNotLoginBack(Request);
-
-        new Teacher_Service();
 
         if (!IsPostBack)
         {
@@ -292,7 +289,7 @@ public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.Sessi
         object school = txtSchool.Text.Trim();
         object name = txttb_name.Text.Trim();
         // Any selected sex value other than "1" is stored as false.
-        object sex =rblSex.SelectedValue=="1"?true:false;
+        object sex =rblSex.SelectedValue=="1";
         object birth = txttb_birth.Text.Trim();
         // outTime is what gets stored, not the raw text, so the birth value saved is the parsed
         // date.
@@ -489,7 +486,7 @@ public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.Sessi
         txtSchool.Text = dr["tb_school"].ToString();
         txttb_name.Text = dr["tb_name"].ToString();
         // The stored boolean sex is turned back into the "1"/"0" values the radio list uses.
-        rblSex.Text = Convert.ToBoolean(dr["tb_sex"]) == true ? "1" : "0";
+        rblSex.Text = Convert.ToBoolean(dr["tb_sex"]) ? "1" : "0";
         // Only the date part before the first space is kept, so the textbox shows the date without
         // a time.
         txttb_birth.Text = dr["tb_birth"].ToString().Split(' ')[0];
@@ -546,7 +543,7 @@ public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.Sessi
         Labtb_school.Text = dr["sl_name"].ToString();
         Labtb_name.Text = HttpUtility.HtmlEncode(dr["tb_name"].ToString());
         // True displays as male and false as female, matching how btnSubmit_Click stores "1".
-        Labtb_sex.Text = Convert.ToBoolean(dr["tb_sex"]) == true ? "男" : "女";
+        Labtb_sex.Text = Convert.ToBoolean(dr["tb_sex"]) ? "男" : "女";
         Labtb_birth.Text = dr["tb_birth"].ToString().Split(' ')[0];
         Labtb_nation.Text = dr["tb_nation"].ToString();
         Labtb_idNumber.Text = dr["tb_idNumber"].ToString();
