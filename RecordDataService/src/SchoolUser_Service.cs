@@ -25,7 +25,7 @@ namespace RecordDataService
             SqlParameter param_ur_username = new SqlParameter("@ur_username", SqlDbType.VarChar);
             param_ur_username.Value = username;
             SqlParameter param_ur_password = new SqlParameter("@ur_password", SqlDbType.VarChar);
-            param_ur_password.Value = EncryptString.Encrypt(password.ToString().Trim().Trim(), keys);
+            param_ur_password.Value = EncryptString.Encrypt(password.ToString().Trim(), keys);
             string commandText = "Select [ur_id],[ur_login],[ur_username],[ur_school] From School_User where  ur_username=@ur_username AND ur_password=@ur_password ";
             return SQLServerHepler.DataRow(Config.getConnectionString(), CommandType.Text, commandText, new SqlParameter[] { param_ur_username, param_ur_password });
         }
@@ -39,7 +39,7 @@ namespace RecordDataService
             System.Data.SqlClient.SqlParameter param_ur_username = new System.Data.SqlClient.SqlParameter("@ur_username", System.Data.SqlDbType.VarChar);
 			param_ur_username.Value = ur_username;
             System.Data.SqlClient.SqlParameter param_ur_password = new System.Data.SqlClient.SqlParameter("@ur_password", System.Data.SqlDbType.VarChar);
-            param_ur_password.Value =  EncryptString.Encrypt(ur_password.ToString().Trim().Trim(), keys); ;
+            param_ur_password.Value =  EncryptString.Encrypt(ur_password.ToString().Trim(), keys);
             System.Data.SqlClient.SqlParameter param_ur_cdate = new System.Data.SqlClient.SqlParameter("@ur_cdate", System.Data.SqlDbType.DateTime);
 			param_ur_cdate.Value = ur_cdate;
             System.Data.SqlClient.SqlParameter param_ur_note = new System.Data.SqlClient.SqlParameter("@ur_note", System.Data.SqlDbType.VarChar);
@@ -63,7 +63,7 @@ namespace RecordDataService
             System.Data.SqlClient.SqlParameter param_ur_username = new System.Data.SqlClient.SqlParameter("@ur_username", System.Data.SqlDbType.VarChar);
             param_ur_username.Value = ur_username;
             System.Data.SqlClient.SqlParameter param_ur_password = new System.Data.SqlClient.SqlParameter("@ur_password", System.Data.SqlDbType.VarChar);
-            param_ur_password.Value = EncryptString.Encrypt(ur_password.ToString().Trim().Trim(), keys);
+            param_ur_password.Value = EncryptString.Encrypt(ur_password.ToString().Trim(), keys);
             System.Data.SqlClient.SqlParameter param_ur_note = new System.Data.SqlClient.SqlParameter("@ur_note", System.Data.SqlDbType.VarChar);
             param_ur_note.Value = ur_note;
             System.Data.SqlClient.SqlParameter param_ur_id = new System.Data.SqlClient.SqlParameter("@ur_id", System.Data.SqlDbType.VarChar);
@@ -229,7 +229,7 @@ namespace RecordDataService
             System.Data.SqlClient.SqlParameter param_ur_username = new System.Data.SqlClient.SqlParameter("@ur_username", System.Data.SqlDbType.VarChar);
             param_ur_username.Value = username;
             System.Data.SqlClient.SqlParameter param_ur_password = new System.Data.SqlClient.SqlParameter("@ur_password", System.Data.SqlDbType.VarChar);
-            param_ur_password.Value =  EncryptString.Encrypt(newPassword.ToString().Trim().Trim(), keys);
+            param_ur_password.Value =  EncryptString.Encrypt(newPassword.ToString().Trim(), keys);
             System.Data.SqlClient.SqlParameter param_ur_id = new System.Data.SqlClient.SqlParameter("@ur_id", System.Data.SqlDbType.VarChar);
             param_ur_id.Value = ur_id;
             int res = SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(), System.Data.CommandType.Text, commandText, new System.Data.SqlClient.SqlParameter[] { param_ur_username, param_ur_password, param_ur_id });

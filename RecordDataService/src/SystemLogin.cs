@@ -118,7 +118,7 @@ namespace RecordDataService
         /// </summary>
         /// <param name="page">HttpRequest  Page.Request</param>
         /// <returns></returns>
-        public static bool isAdminLogin(HttpRequest page)
+        public static bool isAdminLogin(HttpRequest request)
         {
             string str = CookieEncrypt.GetEncryptedCookieValue(Admin);
             if (str != null && str!="")
@@ -129,7 +129,7 @@ namespace RecordDataService
             return false;
         }
 
-        public static bool isUserLogin(HttpRequest page)
+        public static bool isUserLogin(HttpRequest request)
         {
             string str = CookieEncrypt.GetEncryptedCookieValue(Teacher);
             if (str != null && str != "")

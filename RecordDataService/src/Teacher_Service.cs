@@ -249,13 +249,13 @@ namespace RecordDataService
         /// Stores the enum's integer value in tb_state. QueryData shows 0, 1 and 2 as on duty,
         /// resigned and retired.
         /// </summary>
-        public bool setState(string teaherID, TeacherStateType state)
+        public bool setState(string teacherID, TeacherStateType state)
         {
             const string Cmdtxt = "Update TeacherBasic set tb_state=@tb_state Where tb_id=@tb_id";
             SqlParameter param1=new SqlParameter("@tb_state",SqlDbType.Int);
             param1.Value =(int) state;
             SqlParameter param2 = new SqlParameter("@tb_id", SqlDbType.VarChar);
-            param2.Value = teaherID;
+            param2.Value = teacherID;
             int m=   SQLServerHepler.ExecuteNonQuery(Config.getConnectionString(),CommandType.Text,Cmdtxt,param1,param2);
             if (m > 0)
                 return true;

@@ -216,10 +216,10 @@ public partial class _Admin_J1_User : System.Web.UI.Page
         }
         // Drops the trailing comma left by the loop; an empty builder stays empty and the method
         // then asks the user to select rows instead of calling DeleteIn.
-        string czv = sb.ToString() == "" ? "" : sb.ToString().Remove(sb.Length - 1);
+        string ids = sb.ToString() == "" ? "" : sb.ToString().Remove(sb.Length - 1);
         if (sb.Length > 0)
         {
-            int result = service.DeleteIn(czv);
+            int result = service.DeleteIn(ids);
             //重新显示数据
             Pageing(this.PagerButtom.CurrentPageIndex);
 
@@ -232,30 +232,30 @@ public partial class _Admin_J1_User : System.Web.UI.Page
     protected void lbUpdate_Click(object sender, EventArgs e)
     {
         /*1.判断存在ID值,及是否只有一项被选中*/
-        string czv = null;
+        string editID = null;
         HtmlInputCheckBox chk;
         //遍历行
         foreach (GridViewRow r in ViewData.Rows)
         {
             chk = (HtmlInputCheckBox)r.FindControl("cbselect");
             //遍历到匹配行，则赋值，否则将所有checkbox设置为false
-            if (czv == null && chk.Checked)
+            if (editID == null && chk.Checked)
             {
-                czv = chk.Value;
+                editID = chk.Value;
             }
             else
             {
                 chk.Checked = false;
             }
         }
-        if (czv == null)
+        if (editID == null)
         {
             StaticOper.ExeScript(this.Page, "message('请选择修改项！',1)");
             return;
         }
 
         /*2.从数据库中获取选中项值*/
-        DataRow drEdit = service.SelectEditItem(czv);
+        DataRow drEdit = service.SelectEditItem(editID);
 
 
         /*3.判断修改项是否已经被删除，并赋值*/
@@ -274,7 +274,7 @@ public partial class _Admin_J1_User : System.Web.UI.Page
 
 
         //存储编辑的id
-        this.hfEditID.Value = czv;
+        this.hfEditID.Value = editID;
         //页面添加脚本，显示编辑div
         StaticOper.ExeScript(this.Page, "ShowEdit()");
 

@@ -24,7 +24,7 @@ public class _school_J1_AddTeacherPerformance : System.Web.UI.Page, System.Web.S
         if (Request.Form.Count>0)//保存录入资料
         {
 
-            string schoolyear_param = SystemLogin.getKeyValue("school");
+            string school_param = SystemLogin.getKeyValue("school");
             string index_param = Request.Form.Get("rowindex");
             string username = SystemLogin.getKeyValue("UserName");
 
@@ -34,7 +34,7 @@ public class _school_J1_AddTeacherPerformance : System.Web.UI.Page, System.Web.S
             JsonObject json = new JsonObject();
 
             School_Service schoolService = new School_Service();
-            DataRow schoolRow = schoolService.SelectNameAndClassify(schoolyear_param);
+            DataRow schoolRow = schoolService.SelectNameAndClassify(school_param);
             if (schoolRow == null)
             {
                 json.Accumulate("state", -1);
@@ -43,7 +43,7 @@ public class _school_J1_AddTeacherPerformance : System.Web.UI.Page, System.Web.S
                 Response.End();
                 return;
             }
-            string teacher_param = schoolRow["sl_scid"].ToString();
+            string schoolclassify_param = schoolRow["sl_scid"].ToString();
             using (SqlConnection cn = new SqlConnection(Config.getConnectionString()))
             {
                 cn.Open();
@@ -66,7 +66,7 @@ public class _school_J1_AddTeacherPerformance : System.Web.UI.Page, System.Web.S
                         string er = Request.Form.Get(string.Format("er_{0}", index));
                         string examtype = Request.Form.Get(string.Format("examtype_{0}", index));
 
-                        bool result = service.Insert(id,teacher, schoolyear, term, schoolyear_param, teacher_param, grade, cclass, snumber, subject,
+                        bool result = service.Insert(id,teacher, schoolyear, term, school_param, schoolclassify_param, grade, cclass, snumber, subject,
                             avg, pass, er, examtype,DateTime.Now.ToLocalTime().ToString(), username, trans);
                         if (result)
                         {

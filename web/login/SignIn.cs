@@ -71,10 +71,10 @@ namespace ASP {
             //干扰线
             for (int index = 0; index < 10; index++)
             {
-                int x1 = random.Next(100);
-                int y1 = random.Next(40);
-                int x2 = random.Next(100);
-                int y2 = random.Next(40);
+                int x1 = random.Next(bitmap.Width);
+                int y1 = random.Next(bitmap.Height);
+                int x2 = random.Next(bitmap.Width);
+                int y2 = random.Next(bitmap.Height);
                 System.Drawing.Color lineColor = colors[random.Next(colors.Length)];
                 using (System.Drawing.Pen pen = new System.Drawing.Pen(lineColor))
                     graphics.DrawLine(pen, x1, y1, x2, y2);
@@ -199,7 +199,7 @@ namespace ASP {
         /// btn_sumbit_Click 的摘要说明
         /// </summary>
         protected void btn_sumbit_Click(object sender, System.Web.UI.ImageClickEventArgs e) {
-            string txtCkmm = txtValidCode.Text;
+            string inputCode = txtValidCode.Text;
             object checkcode = Session["CheckCode"];
             // The stored code is cleared before it is compared, so each image allows one attempt
             // only, and any failure needs a fresh image. A null value means no image was requested
@@ -207,7 +207,7 @@ namespace ASP {
             Session["CheckCode"] = null;
             // The comparison ignores case, so lowercase input matches the uppercase letters in the
             // image.
-            if (checkcode == null || txtCkmm.ToLower() != checkcode.ToString().ToLower())
+            if (checkcode == null || inputCode.ToLower() != checkcode.ToString().ToLower())
             {
                 labTs.Text = "验证码输入不正确";
                 return;
@@ -302,12 +302,12 @@ namespace ASP {
         /// btn_sumbit_Click 的摘要说明
         /// </summary>
         protected void btn_sumbit_Click(object sender, System.Web.UI.ImageClickEventArgs e) {
-            string txtCkmm = txtValidCode.Text;
+            string inputCode = txtValidCode.Text;
             object checkcode = Session["CheckCode"];
             Session["CheckCode"] = null;
             // The stored code was cleared just above, so a wrong or missing code cannot be retried
             // against the same image.
-            if (checkcode == null || txtCkmm.ToLower() != checkcode.ToString().ToLower())
+            if (checkcode == null || inputCode.ToLower() != checkcode.ToString().ToLower())
             {
                 labTs.Text = "验证码输入不正确";
                 return;

@@ -54,11 +54,6 @@ public partial class _edu_admin_SystemAdmin : System.Web.UI.Page
                 return;
             }
 
-            string id = Guid.NewGuid().ToString();
-
-            DateTime time = System.DateTime.Now;
-            time.ToLocalTime();
-
             bool flag = service.Insert(username, password, "教委管理员", note, true, false,DateTime.Now.ToLocalTime().ToString());
             if (flag)
             {
@@ -170,10 +165,10 @@ public partial class _edu_admin_SystemAdmin : System.Web.UI.Page
         if (sb.Length > 0)
         {
             // The returned count is reported to the user as the number of deleted accounts.
-            int flag = service.DeleteIn(return_id);
+            int count = service.DeleteIn(return_id);
             
             this.Pageing(PagerButtom.CurrentPageIndex);
-            StaticOper.ExeScript(this.Page, "message('共删除" + flag.ToString() + "个用户',0)");
+            StaticOper.ExeScript(this.Page, "message('共删除" + count.ToString() + "个用户',0)");
         }
         else
         {

@@ -100,17 +100,17 @@ public class _edu_set_J1_Grade : System.Web.UI.Page
     private int pagesize = 30;
     private void Pageing(int pageindex)
     {
-        int pagecount = 0;
+        int recordCount = 0;
 
         // A set ViewState["q"] keeps the name filter active across pages until Show All resets it.
         if (ViewState["q"] == null)
         {
-            ViewData.DataSource = service.Paging(pagesize, pageindex, out pagecount);
+            ViewData.DataSource = service.Paging(pagesize, pageindex, out recordCount);
             ViewData.DataBind();
         }
         else
         {
-            ViewData.DataSource = service.QueryPaging(ViewState["name"], pagesize, pageindex, out pagecount);
+            ViewData.DataSource = service.QueryPaging(ViewState["name"], pagesize, pageindex, out recordCount);
             ViewData.DataBind();
         }
 
@@ -120,7 +120,7 @@ public class _edu_set_J1_Grade : System.Web.UI.Page
         PagerButtom.PageSize = pagesize;
         // RecordCount takes the service's total, and the pager derives the page count from it and
         // PageSize.
-        PagerButtom.RecordCount = pagecount;
+        PagerButtom.RecordCount = recordCount;
     }
 
     protected void Pager_PageChanged(object sender, System.EventArgs e)

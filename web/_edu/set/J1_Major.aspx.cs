@@ -102,18 +102,18 @@ public class _edu_set_J1_Major : System.Web.UI.Page
     private int pagesize = 30;
     private void Pageing(int pageindex)
     {
-        int pagecount = 0;
+        int recordCount = 0;
 
         // While ViewState["q"] is null the full list is paged. Otherwise only names matching the
         // stored query are paged.
         if (ViewState["q"] == null)
         {
-            ViewData.DataSource = service.Paging(pagesize, pageindex, out pagecount);
+            ViewData.DataSource = service.Paging(pagesize, pageindex, out recordCount);
             ViewData.DataBind();
         }
         else
         {
-            ViewData.DataSource = service.QueryPaging(ViewState["name"], pagesize, pageindex, out pagecount);
+            ViewData.DataSource = service.QueryPaging(ViewState["name"], pagesize, pageindex, out recordCount);
             ViewData.DataBind();
         }
 
@@ -122,7 +122,7 @@ public class _edu_set_J1_Major : System.Web.UI.Page
         PagerButtom.CurrentPageIndex = pageindex;
         PagerButtom.PageSize = pagesize;
         // The pager uses this total and PageSize to build its page links.
-        PagerButtom.RecordCount = pagecount;
+        PagerButtom.RecordCount = recordCount;
     }
 
     protected void Pager_PageChanged(object sender, System.EventArgs e)

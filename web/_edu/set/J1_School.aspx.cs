@@ -170,7 +170,7 @@ public partial class _edu_set_J1_School : System.Web.UI.Page
     /// </summary>
     protected void lbUpdate_Click(object sender, EventArgs e)
     {
-        string selectid = null; ;
+        string selectid = null;
         foreach (GridViewRow gvr in ViewData.Rows)
         {
             HtmlInputCheckBox cb = (HtmlInputCheckBox)gvr.FindControl("cbselect");
@@ -208,8 +208,8 @@ public partial class _edu_set_J1_School : System.Web.UI.Page
     /// </summary>
     protected void btnQuery_Click(object sender, EventArgs e)
     {
-        string username = txtQueryName.Text.Trim();
-        ViewState["name"] = username;
+        string name = txtQueryName.Text.Trim();
+        ViewState["name"] = name;
         ViewState["q"] = true;
         Pageing(1);
     }

@@ -105,18 +105,18 @@ public class _edu_set_J1_SchoolClassify : System.Web.UI.Page
     private int pagesize = 30;
     private void Pageing(int pageindex)
     {
-        int pagecount = 0;
+        int recordCount = 0;
 
         // While ViewState["q"] is set, every page change keeps filtering by the saved name, until
         // Show All clears it.
         if (ViewState["q"] == null)
         {
-            ViewData.DataSource = service.Paging(pagesize, pageindex, out pagecount);
+            ViewData.DataSource = service.Paging(pagesize, pageindex, out recordCount);
             ViewData.DataBind();
         }
         else
         {
-            ViewData.DataSource = service.QueryPaging(ViewState["name"], pagesize, pageindex, out pagecount);
+            ViewData.DataSource = service.QueryPaging(ViewState["name"], pagesize, pageindex, out recordCount);
             ViewData.DataBind();
         }
 
@@ -125,7 +125,7 @@ public class _edu_set_J1_SchoolClassify : System.Web.UI.Page
         PagerButtom.CurrentPageIndex = pageindex;
         // The count from the service goes into RecordCount, and the pager works out the number of
         // pages from it and PageSize.
-        PagerButtom.RecordCount = pagecount;
+        PagerButtom.RecordCount = recordCount;
     }
 
     protected void Pager_PageChanged(object sender, System.EventArgs e)

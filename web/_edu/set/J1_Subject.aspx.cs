@@ -156,9 +156,9 @@ public class _edu_set_J1_Subject : System.Web.UI.Page
                 return;
             }
 
-            int c = service.DeleteIn(ids);
+            int count = service.DeleteIn(ids);
             Pageing(PagerButtom.CurrentPageIndex);
-            StaticOper.ExeScript(this.Page, "message('共删除" + c + "条信息',0)");
+            StaticOper.ExeScript(this.Page, "message('共删除" + count + "条信息',0)");
         }
         else
         {

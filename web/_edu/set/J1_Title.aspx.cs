@@ -101,18 +101,18 @@ public class _edu_set_J1_Title : System.Web.UI.Page
     private int pagesize = 30;
     private void Pageing(int pageindex)
     {
-        int pagecount = 0;
+        int recordCount = 0;
 
         // A non-null ViewState["q"] means a name search is active, and paging keeps using the
         // saved name.
         if (ViewState["q"] == null)
         {
-            ViewData.DataSource = service.Paging(pagesize, pageindex, out pagecount);
+            ViewData.DataSource = service.Paging(pagesize, pageindex, out recordCount);
             ViewData.DataBind();
         }
         else
         {
-            ViewData.DataSource = service.QueryPaging(ViewState["name"], pagesize, pageindex, out pagecount);
+            ViewData.DataSource = service.QueryPaging(ViewState["name"], pagesize, pageindex, out recordCount);
             ViewData.DataBind();
         }
 
@@ -122,7 +122,7 @@ public class _edu_set_J1_Title : System.Web.UI.Page
         PagerButtom.PageSize = pagesize;
         // The pager takes the service's count as its record total and works out the pages from
         // PageSize.
-        PagerButtom.RecordCount = pagecount;
+        PagerButtom.RecordCount = recordCount;
     }
 
     protected void Pager_PageChanged(object sender, System.EventArgs e)

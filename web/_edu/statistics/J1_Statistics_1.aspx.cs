@@ -33,30 +33,30 @@ public class _edu_statistics_J1_Statistics_1 : System.Web.UI.Page
 
     private void SchoolData()
     {
-        DataTable dtrein;
+        DataTable dt;
 
 
         School_Service ser = new School_Service();
-        dtrein = ser.Fill();
-        RecordDataService.StaticOper.FillDwList(dtrein, ddlSchool, true, "全部");
+        dt = ser.Fill();
+        RecordDataService.StaticOper.FillDwList(dt, ddlSchool, true, "全部");
 
         SchoolYear_Service yearser = new SchoolYear_Service();
-        dtrein = yearser.Fill();
-        RecordDataService.StaticOper.FillDwList(dtrein, ddlSchoolYear, true, "全部");
+        dt = yearser.Fill();
+        RecordDataService.StaticOper.FillDwList(dt, ddlSchoolYear, true, "全部");
 
 
     }
 
     protected void btnAdd_Click(object sender, EventArgs e)
     {
-        string SName = ddlSchool.SelectedValue.Trim();
+        string SchoolID = ddlSchool.SelectedValue.Trim();
         string SYearID = ddlSchoolYear.SelectedValue.Trim();
 
         ReportViewer1.Visible = true;
 
 
         TeacherPerformance_Service tps=new TeacherPerformance_Service();
-        DataTable dt = tps.getStatistics_1(SName, SYearID);
+        DataTable dt = tps.getStatistics_1(SchoolID, SYearID);
 
         // The name must match the dataset name the local report expects, or the report finds no
         // data.
@@ -65,9 +65,6 @@ public class _edu_statistics_J1_Statistics_1 : System.Web.UI.Page
         ReportViewer1.LocalReport.DataSources.Clear();
         ReportViewer1.LocalReport.DataSources.Add(rds);
         ReportViewer1.LocalReport.Refresh();
-
-
-        return;
     }
 
 }

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="_edu_statistics_App_Code_J1_Statistics_2" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="_edu_statistics_J1_Statistics_2" %>
 <!DOCTYPE html>
 <html>
 <head id="Head1" runat="server">

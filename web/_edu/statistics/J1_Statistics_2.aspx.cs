@@ -6,7 +6,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using RecordDataService;
-public partial class _edu_statistics_App_Code_J1_Statistics_2 : System.Web.UI.Page
+public partial class _edu_statistics_J1_Statistics_2 : System.Web.UI.Page
 {
 
     protected void Page_Load(object sender, EventArgs e)

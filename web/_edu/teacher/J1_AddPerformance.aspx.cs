@@ -88,7 +88,7 @@ public partial class edu_teacher_J1_AddPerformance : System.Web.UI.Page
             param.Accumulate("subject", this.bindSubject());
             param.Accumulate("examtype", this.bindExamType());
             param.Accumulate("school", this.bindSchool());
-            param.Accumulate("schoolclass", this.bingSchoolClass());
+            param.Accumulate("schoolclass", this.bindSchoolClass());
         }
     }
     //学年
@@ -134,7 +134,7 @@ public partial class edu_teacher_J1_AddPerformance : System.Web.UI.Page
         return FillArray(dt);
     }
     //班级类别
-    private string bingSchoolClass()
+    private string bindSchoolClass()
     {
         SchoolClassify_Service service = new SchoolClassify_Service();
         DataTable dt = service.Fill();

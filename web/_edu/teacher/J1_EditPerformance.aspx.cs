@@ -35,8 +35,8 @@ public partial class edu_teacher_J1_EditPerformance : System.Web.UI.Page
             string examtype = Request.Form.Get("examtype");
             string user = SystemLogin.getKeyValue("@admin");
 
-            TeacherPerformance_Service serivce = new TeacherPerformance_Service();
-            bool rs = serivce.Update(teacher, schoolyear, term, school, schoolClassify, grade, @class, snumber, subject, avg, pass, er, examtype, ID);
+            TeacherPerformance_Service service = new TeacherPerformance_Service();
+            bool rs = service.Update(teacher, schoolyear, term, school, schoolClassify, grade, @class, snumber, subject, avg, pass, er, examtype, ID);
             string resultstatus = rs ? "1" : "0";
             JsonObject data = new JsonObject();
             data.Accumulate("state", resultstatus);
@@ -54,7 +54,7 @@ public partial class edu_teacher_J1_EditPerformance : System.Web.UI.Page
             param.Accumulate("subject", this.bindSubject());
             param.Accumulate("examtype", this.bindExamType());
             param.Accumulate("school", this.bindSchool());
-            param.Accumulate("schoolclass", this.bingSchoolClass());
+            param.Accumulate("schoolclass", this.bindSchoolClass());
 
             this.BindField();
         }
@@ -128,7 +128,7 @@ public partial class edu_teacher_J1_EditPerformance : System.Web.UI.Page
         return FillArray(dt);
     }
     //班级类别
-    private string bingSchoolClass()
+    private string bindSchoolClass()
     {
         SchoolClassify_Service service = new SchoolClassify_Service();
         DataTable dt = service.Fill();

@@ -153,7 +153,7 @@ public partial class _edu_teacher_J1_Performance : System.Web.UI.Page
     /// </summary>
     private void Pageing(int pageindex)
     {
-        int j = 0;
+        int recordCount = 0;
 
         // The "q" flag chooses between the filtered query built from the saved ViewState filter
         // values and the plain per-teacher paging; btnQuery_Click sets it and btnClear_Click
@@ -185,20 +185,20 @@ public partial class _edu_teacher_J1_Performance : System.Web.UI.Page
                 , ViewState["user"]
                 , ViewState["ltname"]
                 , ViewState["ltIDNumber"]
-                , pagesize, pageindex, out j);
+                , pagesize, pageindex, out recordCount);
 
             ViewData.DataBind();
         }
         else//默认分页查询
         {
-            ViewData.DataSource = service.Paging(ViewState["teacherID"], pagesize, pageindex, out j);
+            ViewData.DataSource = service.Paging(ViewState["teacherID"], pagesize, pageindex, out recordCount);
             ViewData.DataBind();
         }
 
         // The pager is updated after binding so RecordCount reflects the query just run.
         PagerButtom.CurrentPageIndex = pageindex;
         PagerButtom.PageSize = pagesize;
-        PagerButtom.RecordCount = j;
+        PagerButtom.RecordCount = recordCount;
     }
     /// <summary>
     /// 删除
@@ -247,7 +247,7 @@ public partial class _edu_teacher_J1_Performance : System.Web.UI.Page
     }
     protected void lbUpdate_Click(object sender, EventArgs e)
     {
-        string info = null; ;
+        string info = null;
 
         foreach (GridViewRow gr in ViewData.Rows)
         {

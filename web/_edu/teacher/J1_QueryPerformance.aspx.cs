@@ -20,8 +20,8 @@ public partial class edu_teacher_J1_QueryPerformance : System.Web.UI.Page
         SystemLogin.AdminNotLoginBack(Request);
         if (Request["cascadeSchool"] != null)
         {
-            Teacher_Service serevice = new Teacher_Service();
-            DataTable dt = serevice.Fill(Request["cascadeSchool"].ToString());
+            Teacher_Service teacherService = new Teacher_Service();
+            DataTable dt = teacherService.Fill(Request["cascadeSchool"].ToString());
             StringBuilder sb = new StringBuilder();
             sb.Append("<option value='' selected='selected'>选择</option>");
             foreach (DataRow dr in dt.Rows)
@@ -57,8 +57,8 @@ public partial class edu_teacher_J1_QueryPerformance : System.Web.UI.Page
         dt = gradeService.Fill();
         StaticOper.FillDwList(dt, ddlGrade, true);
         //科目
-        Subject_Service subjecService = new Subject_Service();
-        dt = subjecService.Fill();
+        Subject_Service subjectService = new Subject_Service();
+        dt = subjectService.Fill();
         StaticOper.FillDwList(dt, ddlSubject, true);
         //考试类型
         ExamType_Service examtypeService = new ExamType_Service();

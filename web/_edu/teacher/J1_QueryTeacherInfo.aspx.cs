@@ -38,13 +38,13 @@ public partial class _edu_teacher_J1_QueryTeacherInfo : Page
 
         string birth = txtbirth.Text.Trim();
         string idnumber = txtidNumber.Text.Trim();
-        string sdegree = ddlStartDegree.Text.Trim();
-        string schoolsd = txtStartDegreeSchool.Text.Trim();
-        string edegree = ddlEndDegree.Text.Trim();
-        string schoolde = txtEndGSchool.Text.Trim();
-        string smajortype1 = ddlStartMajor1.SelectedValue;
-        string smajortype2 = ddlStartMajor2.SelectedValue;
-        string emajortype = ddlEndMajor.SelectedValue;
+        string startDegree = ddlStartDegree.Text.Trim();
+        string degreeSchool = txtStartDegreeSchool.Text.Trim();
+        string endDegree = ddlEndDegree.Text.Trim();
+        string endSchool = txtEndGSchool.Text.Trim();
+        string startMajor1 = ddlStartMajor1.SelectedValue;
+        string startMajor2 = ddlStartMajor2.SelectedValue;
+        string endMajor = ddlEndMajor.SelectedValue;
 
 
         string workTimeExp = ddlWorkTimeExp.Text.Trim();
@@ -63,14 +63,14 @@ public partial class _edu_teacher_J1_QueryTeacherInfo : Page
         ViewState["sex"] = gender;
         ViewState["birth"] = birth;
         ViewState["idnumber"] = idnumber;
-        ViewState["startDegree"] = sdegree;
-        ViewState["degreeSchool"] = schoolsd;
-        ViewState["endDegree"] = edegree;
-        ViewState["endSchool"] = schoolde;
+        ViewState["startDegree"] = startDegree;
+        ViewState["degreeSchool"] = degreeSchool;
+        ViewState["endDegree"] = endDegree;
+        ViewState["endSchool"] = endSchool;
 
-        ViewState["startMajor1"] = smajortype1;
-        ViewState["startMajor2"] = smajortype2;
-        ViewState["endMajor"] = emajortype;
+        ViewState["startMajor1"] = startMajor1;
+        ViewState["startMajor2"] = startMajor2;
+        ViewState["endMajor"] = endMajor;
 
         ViewState["title"] = title;
 

@@ -364,7 +364,7 @@ public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.Sessi
     /// <param name="pageindex"></param>
     private void Pageing(int pageindex)
     {
-        int r = 0;
+        int recordCount = 0;
         // ViewState["q"] marks that a query has been run; while it is set, paging, refresh and
         // submit all re-run the stored query instead of listing every teacher of the school.
         if (ViewState["q"] != null)
@@ -372,12 +372,12 @@ public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.Sessi
             // The school filter comes from ViewState["school"], set once on first load, and
             // btnClear_Click never resets it, so a cleared query still stays within the same
             // school.
-            ViewData.DataSource = service.Query(ViewState["school"], ViewState["teacher"],ViewState["sex"], ViewState["birth"],ViewState["idnumber"],  ViewState["startDegree"],ViewState["degreeSchool"],ViewState["endDegree"],ViewState["endSchool"],ViewState["startMajor1"],ViewState["startMajor2"],  ViewState["endMajor"],ViewState["title"],ViewState["workTimeExp"],ViewState["workTime"],ViewState["idate"],ViewState["state"], pagesize, pageindex,out r);
+            ViewData.DataSource = service.Query(ViewState["school"], ViewState["teacher"],ViewState["sex"], ViewState["birth"],ViewState["idnumber"],  ViewState["startDegree"],ViewState["degreeSchool"],ViewState["endDegree"],ViewState["endSchool"],ViewState["startMajor1"],ViewState["startMajor2"],  ViewState["endMajor"],ViewState["title"],ViewState["workTimeExp"],ViewState["workTime"],ViewState["idate"],ViewState["state"], pagesize, pageindex,out recordCount);
             ViewData.DataBind();
         }
         else
         {
-            ViewData.DataSource = service.Paging(hfSchool.Value, pagesize, pageindex, out r);
+            ViewData.DataSource = service.Paging(hfSchool.Value, pagesize, pageindex, out recordCount);
             ViewData.DataBind();
         }
 
@@ -385,9 +385,9 @@ public class _edu_teacher_J1_ShoolTeacher : System.Web.UI.Page, System.Web.Sessi
         // actually bound.
         PagerButtom.PageSize = pagesize;
         PagerButtom.CurrentPageIndex = pageindex;
-        // The pager is updated after binding because r, the total record count, is only known from
+        // The pager is updated after binding because the total record count is only known from
         // the service call.
-        PagerButtom.RecordCount = r;
+        PagerButtom.RecordCount = recordCount;
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" Inherits="_edu_teacher_J1_TeacherInfoExcalImport_" %>
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="_edu_teacher_J1_TeacherInfoExcalImport" %>
 <!DOCTYPE html>
 <html>
 <head runat="server">

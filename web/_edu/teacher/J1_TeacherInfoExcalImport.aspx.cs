@@ -10,7 +10,7 @@ using System.Data;
 
 using System.Data.SqlClient;
 using Jayrock.Json;
-public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
+public partial class _edu_teacher_J1_TeacherInfoExcalImport : Page
 {
     /// <summary>
     /// Page-level service; only ShowWriterInfo uses it to read back the imported rows, and
@@ -155,7 +155,7 @@ public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
             //教师状态-在职-离职-退休
             string state_OnService = "在职";
             string state_Dimission = "离职";
-            string state_Retireed = "退休";
+            string state_Retired = "退休";
 
             // Any exception in the loop, including the abort thrown by OutError, rolls back every
             // row inserted so far.
@@ -192,10 +192,10 @@ public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
                     bool isMale = gender == teacher_Male;
 
                     string birth = dr["出生年月（必填）"].ToString().Trim();
-                    DateTime birtht = DateTime.MinValue;
+                    DateTime birthDate = DateTime.MinValue;
                     // DateTime.TryParse uses the server culture, so the accepted forms depend on
                     // it.
-                    if (!DateTime.TryParse(birth, out birtht))
+                    if (!DateTime.TryParse(birth, out birthDate))
                     {
                         OutError(string.Format(" 错误 第{0}行 出生年月 格式无效 正确格式‘2009-1-1’！ ", RowNumberIndex));
                     }
@@ -218,13 +218,13 @@ public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
                         OutError(string.Format(" 错误 第{0}行 身份证号码 应是 15 或 18位！！ ", RowNumberIndex));
                     }
 
-                    string techername = dr["教师姓名（必填）"].ToString().Trim();
-                    if (techername == string.Empty)
+                    string teacherName = dr["教师姓名（必填）"].ToString().Trim();
+                    if (teacherName == string.Empty)
                     {
                         OutError(string.Format(" 错误 第{0}行 教师名称 必须填写！ ", RowNumberIndex));
                     }
 
-                    if (techername.Length > 10)
+                    if (teacherName.Length > 10)
                     {
                         OutError(string.Format(" 错误 第{0}行 教师名称 最多可输入10个字符！ ", RowNumberIndex));
                     }
@@ -271,9 +271,9 @@ public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
                         OutError(string.Format(" 错误 第{0}行 最终学历 必须填写！ ", RowNumberIndex));
                     }
 
-                    object finalDegreetID = degree_Service.getDegreeID(finalDegree, sqlTran);
+                    object finalDegreeID = degree_Service.getDegreeID(finalDegree, sqlTran);
 
-                    if (finalDegreetID == null)
+                    if (finalDegreeID == null)
                     {
                         OutError(string.Format(" 错误 第{0}行  最终学历‘{1}’学历选项中不存在  ！ ", RowNumberIndex, finalDegree));
                     }
@@ -329,10 +329,10 @@ public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
                     {
                         OutError(string.Format(" 错误 第{0}行 参加工作时间 必须填写！ ", RowNumberIndex));
                     }
-                    int Wworktime = 0;
+                    int workTimeInt = 0;
                     // Work time must be a whole number, for example "2005"; a value like "2005-9"
                     // fails here.
-                    if (!int.TryParse(WorkTime, out Wworktime))
+                    if (!int.TryParse(WorkTime, out workTimeInt))
                     {
                         OutError(string.Format(" 错误 第{0}行  参加工作时间请输入数字  ！ ", RowNumberIndex));
                     }
@@ -364,7 +364,7 @@ public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
                     {
                         state = (int)TeacherStateType.LeaveOffice;
                     }
-                    else if (stateName == state_Retireed)
+                    else if (stateName == state_Retired)
                     {
                         state = (int)TeacherStateType.Retirement;
                     }
@@ -378,13 +378,13 @@ public partial class _edu_teacher_J1_TeacherInfoExcalImport_ : Page
                     string tID = Guid.NewGuid().ToString();
                     bool res = service.Insert (tID,
                         schoolname,
-                        techername,
-                        isMale, birtht,
+                        teacherName,
+                        isMale, birthDate,
                         nation, idnumber,
                         entryDegreeID, entryschool,
-                        finalDegreetID, finalschool,
+                        finalDegreeID, finalschool,
                         entryMajorID, entryMajorID2, finalMajorID,
-                        Wworktime,
+                        workTimeInt,
                         titleID, state, string.Empty,
                         sqlTran);
 

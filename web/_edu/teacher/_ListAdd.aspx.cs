@@ -89,7 +89,7 @@ public partial class edu_teacher__ListAdd : System.Web.UI.Page
             param.Accumulate("subject", this.bindSubject());
             param.Accumulate("examtype", this.bindExamType());
             param.Accumulate("school", this.bindSchool());
-            param.Accumulate("schoolclass", this.bingSchoolClass());
+            param.Accumulate("schoolclass", this.bindSchoolClass());
         }
     }
     //学年
@@ -135,7 +135,7 @@ public partial class edu_teacher__ListAdd : System.Web.UI.Page
         return FillArray(dt);
     }
     //班级类别
-    private string bingSchoolClass()
+    private string bindSchoolClass()
     {
         SchoolClassify_Service service = new SchoolClassify_Service();
         DataTable dt = service.Fill();
