@@ -52,13 +52,13 @@ namespace DataAccessHelper
         /// <param name="columns"></param>
         /// <param name="orderby"></param>
         /// <param name="whereClauses"></param>
-        /// <param name="paramenters"></param>
+        /// <param name="parameters"></param>
         /// <param name="count"></param>
         /// <returns></returns>
-        public DataTable PageInfo(int pageindex, int pageSize, string from, string columns, string orderby, string pageOrder, string whereClauses, SqlParameter[] paramenters, out int count)
+        public DataTable PageInfo(int pageindex, int pageSize, string from, string columns, string orderby, string pageOrder, string whereClauses, SqlParameter[] parameters, out int count)
         {
             string cmdText = null;
-            count = SelectCount(from, whereClauses, paramenters);
+            count = SelectCount(from, whereClauses, parameters);
 
             var pSize = pageSize;
             var index = pageSize * pageindex;
@@ -74,7 +74,7 @@ namespace DataAccessHelper
             {
                 return new DataTable();
             }
-            return SQLServerHepler.DataTable(ConnectionString(), CommandType.Text, cmdText, paramenters);
+            return SQLServerHepler.DataTable(ConnectionString(), CommandType.Text, cmdText, parameters);
         }
 
         /// <summary>
@@ -86,9 +86,9 @@ namespace DataAccessHelper
         /// <param name="columns"></param>
         /// <param name="orderby"></param>
         /// <param name="whereClauses"></param>
-        /// <param name="paramenters"></param>
+        /// <param name="parameters"></param>
         /// <returns></returns>
-        public DataTable PageInfo(int queryCount, int pageindex, int pageSize, string columns, string orderby, string pageOrder, string whereClauses, SqlParameter[] paramenters)
+        public DataTable PageInfo(int queryCount, int pageindex, int pageSize, string columns, string orderby, string pageOrder, string whereClauses, SqlParameter[] parameters)
         {
             string cmdText = null;
             int count = queryCount;
@@ -107,7 +107,7 @@ namespace DataAccessHelper
             {
                 return new DataTable();
             }
-            return SQLServerHepler.DataTable(ConnectionString(), CommandType.Text, cmdText, paramenters);
+            return SQLServerHepler.DataTable(ConnectionString(), CommandType.Text, cmdText, parameters);
         }
 
         /// <summary>
@@ -133,13 +133,13 @@ namespace DataAccessHelper
         /// <param name="columns"></param>
         /// <param name="orderby"></param>
         /// <param name="whereClauses"></param>
-        /// <param name="paramenters"></param>
+        /// <param name="parameters"></param>
         /// <returns></returns>
-        public DataTable PageInfo(int pageindex, int pageSize, string columns, string orderby, string pageOrder, string whereClauses, SqlParameter[] paramenters, out int dataCount)
+        public DataTable PageInfo(int pageindex, int pageSize, string columns, string orderby, string pageOrder, string whereClauses, SqlParameter[] parameters, out int dataCount)
         {
-            int count = SelectCount(whereClauses, paramenters);
+            int count = SelectCount(whereClauses, parameters);
             dataCount = count;
-            return PageInfo(count, pageindex, pageSize, columns, orderby, pageOrder, whereClauses, paramenters);
+            return PageInfo(count, pageindex, pageSize, columns, orderby, pageOrder, whereClauses, parameters);
         }
 
         #endregion
@@ -157,18 +157,18 @@ namespace DataAccessHelper
             return Convert.ToInt32(SQLServerHepler.ExecuteScalar(ConnectionString(), CommandType.Text, cmdText));
         }
 
-        public int SelectCount(string whereClauses, SqlParameter[] paramenters)
+        public int SelectCount(string whereClauses, SqlParameter[] parameters)
         {
             string cmdText = @"Select Count(*) From {0} {1}";
             cmdText = string.Format(cmdText, DataFrom(), string.IsNullOrEmpty(whereClauses) ? "" : " WHERE " + whereClauses);
-            return Convert.ToInt32(SQLServerHepler.ExecuteScalar(ConnectionString(), CommandType.Text, cmdText, paramenters));
+            return Convert.ToInt32(SQLServerHepler.ExecuteScalar(ConnectionString(), CommandType.Text, cmdText, parameters));
         }
 
-        public int SelectCount(string DataFrom, string whereClauses, SqlParameter[] paramenters)
+        public int SelectCount(string DataFrom, string whereClauses, SqlParameter[] parameters)
         {
             string cmdText = @"Select Count(*) From {0} {1}";
             cmdText = string.Format(cmdText, DataFrom, string.IsNullOrEmpty(whereClauses) ? "" : " WHERE " + whereClauses);
-            return Convert.ToInt32(SQLServerHepler.ExecuteScalar(ConnectionString(), CommandType.Text, cmdText, paramenters));
+            return Convert.ToInt32(SQLServerHepler.ExecuteScalar(ConnectionString(), CommandType.Text, cmdText, parameters));
         }
 
         #endregion
@@ -271,7 +271,6 @@ namespace DataAccessHelper
         public int DeleteIn(string deletelist)
         {
             string cmdText = " DELETE FROM {0} WHERE {1} in({2})";
-            SqlDbType key = KeyType();
             string names;
             SqlParameter[] parameters = KeyParameters(deletelist, out names);
             cmdText = string.Format(cmdText, DataTableName(), DataKey(), names);

@@ -58,7 +58,7 @@ namespace RecordDataService
         /// <returns>结果集</returns>
         public DataTable Paging(int pagesize, int pageindex, out int count)
         {
-            string colunms = @"tp_id,
+            string columns = @"tp_id,
                             tb_name,
                             sy_name,
                             tm_name,
@@ -77,7 +77,7 @@ namespace RecordDataService
                             tp_rdate";
 
             // Paged newest-deleted first; the view keeps that same descending order.
-            DataTable dt = this.PageInfo(pageindex, pagesize, colunms, "tp_rdate,tp_id", "tp_rdate desc,tp_id desc", out count);
+            DataTable dt = this.PageInfo(pageindex, pagesize, columns, "tp_rdate,tp_id", "tp_rdate desc,tp_id desc", out count);
             if (dt.Rows.Count > 0)
             {
                 dt.DefaultView.Sort = "tp_rdate desc,tp_id desc";

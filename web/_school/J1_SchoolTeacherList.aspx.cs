@@ -162,7 +162,7 @@ public class _school_J1_SchoolTeacherList : System.Web.UI.Page, System.Web.Sessi
         object idNumber =txttb_idNumber.Text.Trim();
         object degree = txttb_entryDegree.Text.Trim();
         object degreeSchool = txttb_eg_school.Text.Trim();
-        object egrade = txttb_FinalDegree.Text.Trim();
+        object finalDegree = txttb_FinalDegree.Text.Trim();
         object endGSchool = txttb_fg_school.Text.Trim();
         object major = txttb_e_major.Text.Trim();
         object major2 = txttb_e_major2.Text.Trim();
@@ -183,7 +183,7 @@ public class _school_J1_SchoolTeacherList : System.Web.UI.Page, System.Web.Sessi
 
             string id = Guid.NewGuid().ToString();
             bool result = service.Insert(id, hfSchool.Value, tb_name, sex, date, nation, idNumber, degree,
-                          degreeSchool, egrade, endGSchool, major, major2, fmajor, workTime, title, state, note);
+                          degreeSchool, finalDegree, endGSchool, major, major2, fmajor, workTime, title, state, note);
 
             if (result)
             {
@@ -204,7 +204,7 @@ public class _school_J1_SchoolTeacherList : System.Web.UI.Page, System.Web.Sessi
             }
 
             bool result = service.Update(hfSchool.Value, tb_name, sex, date, nation, idNumber, degree,
-                          degreeSchool, egrade, endGSchool, major, major2, fmajor,
+                          degreeSchool, finalDegree, endGSchool, major, major2, fmajor,
                           workTime, title, state, note, hfEditID.Value);
 
             if (result)
@@ -338,7 +338,7 @@ public class _school_J1_SchoolTeacherList : System.Web.UI.Page, System.Web.Sessi
         string birth = txtQuerybirth.Text.Trim();
         string idnumber = txtQueryidNumber.Text.Trim();
         string startDegree = ddlQueryStartDegree.Text.Trim();
-        string degreeshool = txtQueryStartDegreeSchool.Text.Trim();
+        string degreeSchool = txtQueryStartDegreeSchool.Text.Trim();
         string endDegree = ddlQueryEndDegree.Text.Trim();
         string endschool = txtQueryEndGSchool.Text.Trim();
         string startMajor1 = ddlQueryStartMajor1.SelectedValue ;
@@ -356,7 +356,7 @@ public class _school_J1_SchoolTeacherList : System.Web.UI.Page, System.Web.Sessi
         ViewState["birth"] = birth;
         ViewState["idnumber"] = idnumber;
         ViewState["startDegree"] = startDegree;
-        ViewState["degreeSchool"] =degreeshool;
+        ViewState["degreeSchool"] =degreeSchool;
         ViewState["endDegree"] = endDegree;
         ViewState["endSchool"] = endschool;
         ViewState["startMajor1"] = startMajor1;
