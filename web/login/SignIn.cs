@@ -146,10 +146,6 @@ namespace ASP {
         }
         
         #endregion
-        
-        #region Delegates
-        
-        #endregion
     }
     
     /// <summary>
@@ -250,10 +246,6 @@ namespace ASP {
         }
         
         #endregion
-        
-        #region Delegates
-        
-        #endregion
     }
     
     /// <summary>
@@ -342,10 +334,6 @@ namespace ASP {
                 labTs.Text = " 用户名或密码错误 登录失败！";
             }
         }
-        
-        #endregion
-        
-        #region Delegates
         
         #endregion
     }
