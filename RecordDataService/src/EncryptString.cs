@@ -34,8 +34,8 @@ namespace RecordDataService
             des.Padding = PaddingMode.PKCS7;
 
             ICryptoTransform desencrypt =null;
-            MemoryStream msd = null;
-            CryptoStream csdecrypt = null;
+            MemoryStream msencrypt = null;
+            CryptoStream csencrypt = null;
             byte[] bytearrayinput = null;
 
             // The IV is fixed, so equal inputs under the same key always give equal output;
@@ -43,13 +43,13 @@ namespace RecordDataService
             byte[] iv = new byte[] { 1, 2, 3, 4, 5, 6, 1, 2 };
             desencrypt = des.CreateEncryptor(Key, iv);
             bytearrayinput = Encoding.GetEncoding("UTF-8").GetBytes(input);
-               msd = new MemoryStream();
-               csdecrypt = new CryptoStream(msd, desencrypt, CryptoStreamMode.Write);
+               msencrypt = new MemoryStream();
+               csencrypt = new CryptoStream(msencrypt, desencrypt, CryptoStreamMode.Write);
                 {
-                    csdecrypt.Write(bytearrayinput, 0, bytearrayinput.Length);
-                    csdecrypt.FlushFinalBlock();
-                    csdecrypt.Close();
-                    byte[] b = msd.ToArray();
+                    csencrypt.Write(bytearrayinput, 0, bytearrayinput.Length);
+                    csencrypt.FlushFinalBlock();
+                    csencrypt.Close();
+                    byte[] b = msencrypt.ToArray();
                     for (int i = 0; i < b.Length; i++)
                     {
                         // PadLeft keeps each byte at two digits, e.g. 0x0a becomes "0a" and not

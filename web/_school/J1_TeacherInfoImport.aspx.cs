@@ -169,14 +169,14 @@ public partial class _school_J1_TeacherInfoImport : System.Web.UI.Page
 
 
                     //判断性别
-                    string genderMaleStr = r["性别（必填）"].ToString().Trim();
-                    if (genderMaleStr != genderMale && genderMaleStr != genderFemale)
+                    string genderStr = r["性别（必填）"].ToString().Trim();
+                    if (genderStr != genderMale && genderStr != genderFemale)
                     {
                         OutError(string.Format(" 错误 第{0}行 性别 只允许输入‘男’与‘女’！ ", rowIndex));
                     }
                     // The stored flag is true for "男" and false for "女". ShowWriterInfo maps it
                     // back the same way.
-                    bool gender = genderMaleStr == genderMale;
+                    bool isMale = genderStr == genderMale;
 
                     //判断出生年月
                     string birthDay = r["出生年月（必填）"].ToString().Trim();
@@ -368,7 +368,7 @@ public partial class _school_J1_TeacherInfoImport : System.Web.UI.Page
                     //可以插入
                     string id = Guid.NewGuid().ToString();
                     //调用添加方法
-                    bool result = service.Insert(id, school_id, name, gender, birth, nation, idNumber, entry_deID, entry_Sch, final_deID, final_Sch, entryMr_id, entryMr_id2, final_mrId, workTimeInt, teacherTitle, stateInt, string.Empty, tran);
+                    bool result = service.Insert(id, school_id, name, isMale, birth, nation, idNumber, entry_deID, entry_Sch, final_deID, final_Sch, entryMr_id, entryMr_id2, final_mrId, workTimeInt, teacherTitle, stateInt, string.Empty, tran);
 
                     //如果插入成功加入队列
                     if (result)
